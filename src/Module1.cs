@@ -1,0 +1,1278 @@
+using System.Runtime.InteropServices;
+
+internal unsafe partial class Module1
+{
+    internal static unsafe CRuntimeClass* asd()
+    {
+        return baz();
+    }
+
+    internal static unsafe AFX_MSGMAP* asj(CMainView* p)
+    {
+        return ask();
+    }
+
+    internal static unsafe void asl(CMainView* p, CDC* pDC)
+    {
+    }
+
+    internal static unsafe void asp(CMainView* p)
+    {
+        bat((CView*)p);
+    }
+
+    internal static unsafe void asq(CMainView* p, uint nType, int cx, int cy)
+    {
+        azy((CWnd*)p);
+        asr(p);
+    }
+
+    internal static unsafe void ass(CMainView* p, CView* pSender, int lHint, CObject* pHint)
+    {
+    }
+
+    internal static unsafe void ast(AFX_EXCEPTION_LINK* p)
+    {
+        AfxTryCleanup();
+    }
+
+    /// <summary>
+    /// Builds a statement wrapper in place and returns the same pointer. ato must run first: it
+    /// sets the flag at +13960 to 1, which the atl call inside atd then reads.
+    /// </summary>
+    internal static unsafe OciInterface* asu(OciInterface* p, sbyte* aMyIdText, ociDefStructCLRHelper* aCda, byte* aSQLstatement, uint nRowsToFetch)
+    {
+        // Resets every entry table and sets the table capacities at +4, +8 and +12 to 120 each.
+        ato(p);
+        // The context block holds the environment at +16, the service context at +8 and the error
+        // handle at +4.
+        atd(p, *(OCIEnv**)((nint)aCda + 16), *(OCISvcCtx**)((nint)aCda + 8), *(OCIError**)((nint)aCda + 4));
+        *(int*)((nint)p + 13968) = OCIHandleAlloc(*(OCIEnv**)((nint)aCda + 16), (void**)((nint)p + 13972), 4, 0, null);
+        // ate clears the flag at +13960 before calling atl, so the word at +0 is always zeroed
+        // here.
+        ate(p, aSQLstatement);
+        atf(p, nRowsToFetch);
+        atg(p, aMyIdText);
+        return p;
+    }
+
+    /// <summary>
+    /// Releases what the wrapper owns: the statement handle, the row buffers of the 48-byte entries
+    /// and every LOB descriptor. Entries are walked up to the capacity fields, not the used counts,
+    /// so entries that were never set must still hold the null or zero values ato gave them.
+    /// </summary>
+    internal static unsafe void asv(OciInterface* p)
+    {
+        OciInterface* readEntry;
+        OciInterface* bindEntry;
+        OciInterface* defineEntry;
+        int defineIndex;
+        int readIndex;
+        int bindIndex;
+        int defineType;
+        int readType;
+        int bindType;
+        void* buffer;
+        void* statement;
+
+        // Type 4 is the OCI statement handle type, matching the OCIHandleAlloc in asu.
+        statement = *(void**)((nint)p + 13972);
+        if (statement != null)
+        {
+            OCIHandleFree(statement, 4);
+        }
+
+        bindIndex = 0;
+        if (0 < *(int*)((nint)p + 8))
+        {
+            bindEntry = (OciInterface*)((nint)p + 3408);
+            do
+            {
+                buffer = *(void**)((nint)bindEntry + 32);
+                if (buffer != null)
+                {
+                    // This is the per-entry row buffer that bcy allocates in the 48-byte setters.
+                    bau(buffer);
+                }
+
+                bindType = *(int*)bindEntry;
+                // Types 112 and 113 are the OCI CLOB and BLOB types. Only those entries hold a LOB
+                // descriptor (descriptor type 50) that must be freed.
+                if (bindType == 112 || bindType == 113)
+                {
+                    OCIDescriptorFree(*(void**)((nint)bindEntry + 36), 50);
+                }
+
+                bindIndex = bindIndex + 1;
+                bindEntry = (OciInterface*)((nint)bindEntry + 48);
+            } while (bindIndex < *(int*)((nint)p + 8));
+        }
+        readIndex = 0;
+        if (0 < *(int*)((nint)p + 4))
+        {
+            readEntry = (OciInterface*)((nint)p + 64);
+            do
+            {
+                readType = *(int*)((nint)readEntry - 12);
+                if (readType == 112 || readType == 113)
+                {
+                    // The temporary LOB is released while its locator is still valid, so this call
+                    // must stay before the descriptor is freed.
+                    OCILobFreeTemporary(*(OCISvcCtx**)((nint)p + 13980), *(OCIError**)((nint)p + 13984), *(OCILobLocator**)readEntry);
+                    OCIDescriptorFree(*(void**)readEntry, 50);
+                }
+
+                readIndex = readIndex + 1;
+                readEntry = (OciInterface*)((nint)readEntry + 28);
+            } while (readIndex < *(int*)((nint)p + 4));
+        }
+        defineIndex = 0;
+        if (0 < *(int*)((nint)p + 12))
+        {
+            defineEntry = (OciInterface*)((nint)p + 9172);
+            do
+            {
+                defineType = *(int*)defineEntry;
+                if (defineType == 112 || defineType == 113)
+                {
+                    OCIDescriptorFree(*(void**)((nint)defineEntry + 12), 50);
+                }
+                defineIndex = defineIndex + 1;
+                defineEntry = (OciInterface*)((nint)defineEntry + 40);
+            } while (defineIndex < *(int*)((nint)p + 12));
+        }
+    }
+
+    /// <summary>
+    /// Runs the statement with the row count at +28 as the iteration count. A negative result from
+    /// atb is returned without executing. A positive result means atc must run after the execute.
+    /// </summary>
+    internal static unsafe int asw(OciInterface* p)
+    {
+        int bindState = atb(p);
+        if (bindState < 0)
+        {
+            return bindState;
+        }
+        *(int*)((nint)p + 13968) = OCIStmtExecute(*(OCISvcCtx**)((nint)p + 13980), *(OCIStmt**)((nint)p + 13972), *(OCIError**)((nint)p + 13984), (uint)(*(int*)((nint)p + 28)), 0, null, null, 0);
+        if (bindState > 0)
+        {
+            atc(p);
+        }
+        return *(int*)((nint)p + 13968);
+    }
+
+    /// <summary>
+    /// Same as asw, but with an iteration count of 0. OCI then executes a query without fetching
+    /// any rows, and the rows come from later fetches such as asz.
+    /// </summary>
+    internal static unsafe int asx(OciInterface* p)
+    {
+        int bindState = atb(p);
+        if (bindState < 0)
+        {
+            return bindState;
+        }
+        *(int*)((nint)p + 13968) = OCIStmtExecute(*(OCISvcCtx**)((nint)p + 13980), *(OCIStmt**)((nint)p + 13972), *(OCIError**)((nint)p + 13984), 0u, 0, null, null, 0);
+        if (bindState > 0)
+        {
+            atc(p);
+        }
+        return *(int*)((nint)p + 13968);
+    }
+
+    /// <summary>
+    /// Executes like asw but always returns 0. The OCI status is still kept at +13968 for the
+    /// caller to read.
+    /// </summary>
+    internal static unsafe int asy(OciInterface* p)
+    {
+        int bindState;
+
+        bindState = atb(p);
+        if (bindState < 0)
+        {
+            return bindState;
+        }
+
+        *(int*)((nint)p + 13968) = OCIStmtExecute(*(OCISvcCtx**)((nint)p + 13980), *(OCIStmt**)((nint)p + 13972), *(OCIError**)((nint)p + 13984), (uint)(*(int*)((nint)p + 28)), 0, null, null, 0);
+        if (bindState > 0)
+        {
+            atc(p);
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Fetches one row (orientation 2 is the OCI "next" fetch). atc runs only when the fetch
+    /// returned 0 and ata finds an entry that needs it.
+    /// </summary>
+    internal static unsafe int asz(OciInterface* p)
+    {
+        // The status is stored before the check, so the caller sees the fetch result even when atc
+        // runs.
+        int status = OCIStmtFetch(*(OCIStmt**)((nint)p + 13972), *(OCIError**)((nint)p + 13984), 1, 2, 0);
+        *(int*)((nint)p + 13968) = status;
+        if (status == 0 && ata(p) == 1)
+        {
+            atc(p);
+        }
+        return *(int*)((nint)p + 13968);
+    }
+
+    /// <summary>
+    /// Returns 1 if any set entry needs post-processing by atc, and 0 otherwise. Only the first N
+    /// slots are scanned, where N is the used count at +20 or +24, so set entries are expected to
+    /// sit at the lowest slots.
+    /// </summary>
+    internal static unsafe int ata(OciInterface* p)
+    {
+        int index = 0;
+
+        int bindsSet = *(int*)((nint)p + 20);
+        if (0 < bindsSet)
+        {
+            OciInterface* bindEntry;
+            bindEntry = (OciInterface*)((nint)p + 3424);
+            do
+            {
+                // A flag of 0 means the entry has been set. ato sets the flag to 1, and the
+                // setters clear it.
+                if (*(int*)((nint)bindEntry - 4) == 0)
+                {
+                    int kind = *(int*)bindEntry;
+                    switch (kind)
+                    {
+                        case 1:
+                        case 2:
+                        case 3:
+                        case 4:
+                        case 5:
+                        case 6:
+                            return 1;
+                    }
+                }
+
+                index = index + 1;
+                bindEntry = (OciInterface*)((nint)bindEntry + 48);
+            } while (index < bindsSet);
+        }
+
+        index = 0;
+        int definesSet = *(int*)((nint)p + 24);
+        if (0 < definesSet)
+        {
+            OciInterface* defineEntry;
+            defineEntry = (OciInterface*)((nint)p + 9188);
+            do
+            {
+                // For the 40-byte entries, only kinds 4 and 6 need post-processing. For the
+                // 48-byte entries, kinds 1 to 6 do.
+                if (*(int*)((nint)defineEntry - 12) == 0)
+                {
+                    int kind = *(int*)defineEntry;
+                    switch (kind)
+                    {
+                        case 4:
+                        case 6:
+                            return 1;
+                    }
+                }
+
+                index = index + 1;
+                defineEntry = (OciInterface*)((nint)defineEntry + 40);
+            } while (index < definesSet);
+        }
+
+        return 0;
+    }
+
+    /// <summary>
+    /// Stores the handles used by every later OCI call. The flag at +13964 is cleared before atl
+    /// runs.
+    /// </summary>
+    internal static unsafe void atd(OciInterface* p, OCIEnv* environh, OCISvcCtx* svrCtx, OCIError* errhandle)
+    {
+        *(int*)((nint)p + 13964) = 0;
+        atl(p);
+        *(OCISvcCtx**)((nint)p + 13980) = svrCtx;
+        *(OCIError**)((nint)p + 13984) = errhandle;
+        *(OCIEnv**)((nint)p + 13976) = environh;
+    }
+
+    internal static unsafe void ate(OciInterface* p, byte* aSQLstatement)
+    {
+        *(byte**)((nint)p + 32) = aSQLstatement;
+        *(int*)((nint)p + 13960) = 0;
+        atl(p);
+    }
+
+    internal static unsafe void atf(OciInterface* p, uint anRowsToFetch)
+    {
+        *(int*)((nint)p + 28) = (int)anRowsToFetch;
+    }
+
+    internal static unsafe void atg(OciInterface* p, sbyte* aMyIdText)
+    {
+        *(sbyte**)((nint)p + 36) = aMyIdText;
+    }
+
+    /// <summary>
+    /// The 28-byte entries start at p+40: name text at +0, buffer at +4, length at +8, OCI type at
+    /// +12 and the "unset" flag at +16. Type 3 is a 4-byte OCI integer.
+    /// </summary>
+    internal static unsafe int ath(OciInterface* p, byte* idText, int* inp, int index)
+    {
+        int slot;
+        OciInterface* entry;
+
+        // atp returns a negative value for an invalid index, and that value is passed straight
+        // back to the caller.
+        slot = atp(p, index);
+        if (slot < 0)
+        {
+            return slot;
+        }
+
+        entry = (OciInterface*)((nint)p + slot * 28);
+        *(byte**)((nint)entry + 40) = idText;
+        *(void**)((nint)entry + 44) = inp;
+        *(int*)((nint)entry + 48) = 4;
+        *(int*)((nint)entry + 52) = 3;
+        *(int*)((slot + 2) * 28 + (nint)p) = 0;
+        return 0;
+    }
+
+    internal static unsafe int ath(OciInterface* p, byte* idText, uint* inp, int index)
+    {
+        int slot;
+        OciInterface* entry;
+
+        slot = atp(p, index);
+        if (slot < 0)
+        {
+            return slot;
+        }
+
+        entry = (OciInterface*)((nint)p + slot * 28);
+        *(byte**)((nint)entry + 40) = idText;
+        *(void**)((nint)entry + 44) = inp;
+        *(int*)((nint)entry + 48) = 4;
+        *(int*)((nint)entry + 52) = 3;
+        *(int*)((slot + 2) * 28 + (nint)p) = 0;
+        return 0;
+    }
+
+    internal static unsafe int bhc(OciInterface* p, byte* idText, int* inp, int index)
+    {
+        int slot;
+        OciInterface* entry;
+
+        slot = atp(p, index);
+        if (slot < 0)
+        {
+            return slot;
+        }
+
+        entry = (OciInterface*)((nint)p + slot * 28);
+        *(byte**)((nint)entry + 40) = idText;
+        *(void**)((nint)entry + 44) = inp;
+        *(int*)((nint)entry + 48) = 4;
+        *(int*)((nint)entry + 52) = 3;
+        *(int*)((slot + 2) * 28 + (nint)p) = 0;
+        return 0;
+    }
+
+    internal static unsafe int ath(OciInterface* p, byte* idText, ATL.m* inp, int index)
+    {
+        int slot;
+        OciInterface* entry;
+
+        slot = atp(p, index);
+        if (slot < 0)
+        {
+            return slot;
+        }
+
+        // For a string object, the buffer and its length come from bam and bap, and the type is 1
+        // (OCI character data).
+        entry = (OciInterface*)((nint)p + slot * 28);
+        *(byte**)((nint)entry + 40) = idText;
+        *(void**)((nint)entry + 44) = bam((ATL.n*)inp);
+        *(int*)((nint)entry + 48) = bap((ATL.n*)inp);
+        *(int*)((nint)entry + 52) = 1;
+        *(int*)((slot + 2) * 28 + (nint)p) = 0;
+        return 0;
+    }
+
+    /// <summary>
+    /// Type 24 is the OCI long-binary type. Len is stored exactly as the caller gives it.
+    /// </summary>
+    internal static unsafe int ati(OciInterface* p, byte* idText, byte* inp, int Len, int index)
+    {
+        int slot;
+        OciInterface* entry;
+
+        slot = atp(p, index);
+        if (slot < 0)
+        {
+            return slot;
+        }
+
+        entry = (OciInterface*)((nint)p + slot * 28);
+        *(byte**)((nint)entry + 40) = idText;
+        *(void**)((nint)entry + 44) = inp;
+        *(int*)((nint)entry + 48) = Len;
+        *(int*)((nint)entry + 52) = 24;
+        *(int*)((slot + 2) * 28 + (nint)p) = 0;
+        return 0;
+    }
+
+    /// <summary>
+    /// The 48-byte entries sit at p+3400+slot*48: buffer at +0, length at +4, OCI type at +8,
+    /// return-length slot at +12, length pointer at +16, the flag at +20 (cleared by this call),
+    /// kind at +24 and row buffer at +40.
+    /// </summary>
+    internal static unsafe int atj(OciInterface* p, byte* inp, int index, int Mylen)
+    {
+        int slot;
+        OciInterface* entry;
+
+        slot = atq(p, index);
+        if (slot < 0)
+        {
+            return slot;
+        }
+
+        entry = (OciInterface*)((nint)p + slot * 48);
+        *(void**)((nint)entry + 3400) = inp;
+        *(int*)((nint)entry + 3404) = Mylen;
+        *(int*)((slot + 71) * 48 + (nint)p) = 24;
+        *(short*)((nint)entry + 3412) = 0;
+        *(int*)((nint)entry + 3416) = 0;
+        *(int*)((nint)entry + 3420) = 0;
+        *(int*)((nint)entry + 3424) = 0;
+        *(int*)((nint)entry + 3428) = 0;
+        // The row buffer is allocated only the first time the entry is set. If the row count at
+        // +28 grows later, the existing buffer keeps its old size.
+        if (*(int*)((nint)entry + 3440) == 0)
+        {
+            uint size;
+            uint rows;
+            rows = (uint)(*(int*)((nint)p + 28));
+            // This gives 2 bytes per row, for example 50 rows make a 100-byte buffer. A negative
+            // row count becomes a huge unsigned value, so the size saturates at uint.MaxValue
+            // instead of wrapping.
+            if (rows <= 2147483647U)
+            {
+                size = rows << 1;
+            }
+            else
+            {
+                size = uint.MaxValue;
+            }
+            *(void**)((nint)entry + 3440) = bcy(size);
+        }
+        return 0;
+    }
+
+    internal static unsafe int atk(OciInterface* p, short* inp, int index)
+    {
+        int slot;
+        OciInterface* entry;
+
+        slot = atq(p, index);
+        if (slot < 0)
+        {
+            return slot;
+        }
+
+        entry = (OciInterface*)((nint)p + slot * 48);
+        *(void**)((nint)entry + 3400) = inp;
+        *(int*)((nint)entry + 3404) = 2;
+        *(int*)((slot + 71) * 48 + (nint)p) = 3;
+        *(short*)((nint)entry + 3412) = 0;
+        *(int*)((nint)entry + 3416) = 0;
+        *(int*)((nint)entry + 3420) = 0;
+        *(int*)((nint)entry + 3424) = 0;
+        *(int*)((nint)entry + 3428) = 0;
+        *(int*)((nint)entry + 3432) = 0;
+        if (*(int*)((nint)entry + 3440) == 0)
+        {
+            uint size;
+            uint rows;
+            rows = (uint)(*(int*)((nint)p + 28));
+            if (rows <= 2147483647U)
+            {
+                size = rows << 1;
+            }
+            else
+            {
+                size = uint.MaxValue;
+            }
+            *(void**)((nint)entry + 3440) = bcy(size);
+        }
+        return 0;
+    }
+
+    internal static unsafe int atk(OciInterface* p, int* inp, int index)
+    {
+        int slot;
+        OciInterface* entry;
+
+        slot = atq(p, index);
+        if (slot < 0)
+        {
+            return slot;
+        }
+
+        entry = (OciInterface*)((nint)p + slot * 48);
+        *(void**)((nint)entry + 3400) = inp;
+        *(int*)((nint)entry + 3404) = 4;
+        *(int*)((slot + 71) * 48 + (nint)p) = 3;
+        *(short*)((nint)entry + 3412) = 0;
+        *(int*)((nint)entry + 3416) = 0;
+        *(int*)((nint)entry + 3420) = 0;
+        *(int*)((nint)entry + 3424) = 0;
+        *(int*)((nint)entry + 3428) = 0;
+        *(int*)((nint)entry + 3432) = 0;
+        if (*(int*)((nint)entry + 3440) == 0)
+        {
+            uint size;
+            uint rows;
+            rows = (uint)(*(int*)((nint)p + 28));
+            if (rows <= 2147483647U)
+            {
+                size = rows << 1;
+            }
+            else
+            {
+                size = uint.MaxValue;
+            }
+            *(void**)((nint)entry + 3440) = bcy(size);
+        }
+        return 0;
+    }
+
+    internal static unsafe int bhd(OciInterface* p, int* inp, int index)
+    {
+        int slot;
+        OciInterface* entry;
+
+        slot = atq(p, index);
+        if (slot < 0)
+        {
+            return slot;
+        }
+
+        entry = (OciInterface*)((nint)p + slot * 48);
+        *(void**)((nint)entry + 3400) = inp;
+        *(int*)((nint)entry + 3404) = 4;
+        *(int*)((slot + 71) * 48 + (nint)p) = 3;
+        *(short*)((nint)entry + 3412) = 0;
+        *(int*)((nint)entry + 3416) = 0;
+        *(int*)((nint)entry + 3420) = 0;
+        *(int*)((nint)entry + 3424) = 0;
+        *(int*)((nint)entry + 3428) = 0;
+        *(int*)((nint)entry + 3432) = 0;
+        if (*(int*)((nint)entry + 3440) == 0)
+        {
+            uint size;
+            uint rows;
+            rows = (uint)(*(int*)((nint)p + 28));
+            if (rows <= 2147483647U)
+            {
+                size = rows << 1;
+            }
+            else
+            {
+                size = uint.MaxValue;
+            }
+            *(void**)((nint)entry + 3440) = bcy(size);
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// bfx is asked for len+1 bytes, while len is recorded as the length.
+    /// </summary>
+    internal static unsafe int atk(OciInterface* p, ATL.m* inp, int index, int len)
+    {
+        int slot;
+        OciInterface* entry;
+
+        slot = atq(p, index);
+        if (slot < 0)
+        {
+            return slot;
+        }
+
+        entry = (OciInterface*)((nint)p + slot * 48);
+        *(void**)((nint)entry + 3400) = bfx((ATL.n*)inp, len + 1);
+        *(int*)((nint)entry + 3404) = len;
+        *(int*)((slot + 71) * 48 + (nint)p) = 1;
+        uint rows;
+        short* lengthSlot;
+        // The return length goes into the entry's own short at +12, instead of a caller-supplied
+        // pointer.
+        lengthSlot = (short*)((nint)entry + 3412);
+        *lengthSlot = 0;
+        *(short**)((nint)entry + 3416) = lengthSlot;
+        *(int*)((nint)entry + 3420) = 0;
+        *(int*)((nint)entry + 3424) = 1;
+        *(ATL.m**)((nint)entry + 3428) = inp;
+        *(int*)((nint)entry + 3432) = 0;
+        if (*(int*)((nint)entry + 3440) == 0)
+        {
+            uint size;
+            rows = (uint)(*(int*)((nint)p + 28));
+            if (rows <= 2147483647U)
+            {
+                size = rows << 1;
+            }
+            else
+            {
+                size = uint.MaxValue;
+            }
+            *(void**)((nint)entry + 3440) = bcy(size);
+        }
+        return 0;
+    }
+
+    internal static unsafe int atk(OciInterface* p, byte* inp, int index, int len, short* retLen)
+    {
+        int slot;
+        OciInterface* entry;
+
+        slot = atq(p, index);
+        if (slot < 0)
+        {
+            return slot;
+        }
+
+        entry = (OciInterface*)((nint)p + slot * 48);
+        *(void**)((nint)entry + 3400) = inp;
+        *(int*)((nint)entry + 3404) = len;
+        *(int*)((slot + 71) * 48 + (nint)p) = 1;
+        *(short*)((nint)entry + 3412) = 0;
+        *(short**)((nint)entry + 3416) = retLen;
+        *(int*)((nint)entry + 3420) = 0;
+        *(int*)((nint)entry + 3424) = 0;
+        *(int*)((nint)entry + 3428) = 0;
+        *(int*)((nint)entry + 3432) = 0;
+        if (*(int*)((nint)entry + 3440) == 0)
+        {
+            uint size;
+            uint rows;
+            rows = (uint)(*(int*)((nint)p + 28));
+            if (rows <= 2147483647U)
+            {
+                size = rows << 1;
+            }
+            else
+            {
+                size = uint.MaxValue;
+            }
+            *(void**)((nint)entry + 3440) = bcy(size);
+        }
+        return 0;
+    }
+
+    internal static unsafe int atk(OciInterface* p, sbyte* inp, int index, int len, short* retLen)
+    {
+        int slot;
+        OciInterface* entry;
+
+        slot = atq(p, index);
+        if (slot < 0)
+        {
+            return slot;
+        }
+
+        entry = (OciInterface*)((nint)p + slot * 48);
+        *(void**)((nint)entry + 3400) = inp;
+        *(int*)((nint)entry + 3404) = len;
+        *(int*)((slot + 71) * 48 + (nint)p) = 1;
+        *(short*)((nint)entry + 3412) = 0;
+        *(short**)((nint)entry + 3416) = retLen;
+        *(int*)((nint)entry + 3420) = 0;
+        *(int*)((nint)entry + 3424) = 0;
+        *(int*)((nint)entry + 3428) = 0;
+        *(int*)((nint)entry + 3432) = 0;
+        if (*(int*)((nint)entry + 3440) == 0)
+        {
+            uint size;
+            uint rows;
+            rows = (uint)(*(int*)((nint)p + 28));
+            if (rows <= 2147483647U)
+            {
+                size = rows << 1;
+            }
+            else
+            {
+                size = uint.MaxValue;
+            }
+            *(void**)((nint)entry + 3440) = bcy(size);
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Zeroes the word at +0 only while the flag at +13960 is 0.
+    /// </summary>
+    internal static unsafe void atl(OciInterface* p)
+    {
+        if (*(int*)((nint)p + 13960) == 0)
+        {
+            *(int*)p = 0;
+        }
+    }
+
+    /// <summary>
+    /// Sets up a wrapper with 120 slots in each table, all marked unset, with no buffers or
+    /// descriptors. asv depends on this state to know what needs freeing.
+    /// </summary>
+    internal static unsafe void ato(OciInterface* p)
+    {
+        OciInterface* defineEntry;
+        OciInterface* bindEntry;
+        OciInterface* readEntry;
+        int defineIndex;
+        int bindIndex;
+        *(int*)p = 1;
+        *(int*)((nint)p + 4) = 120;
+        *(int*)((nint)p + 8) = 120;
+        *(int*)((nint)p + 12) = 120;
+        *(int*)((nint)p + 16) = 0;
+        *(int*)((nint)p + 20) = 0;
+        *(int*)((nint)p + 24) = 0;
+        *(int*)((nint)p + 32) = 0;
+        *(int*)((nint)p + 36) = 0;
+        *(int*)((nint)p + 13960) = 1;
+        *(int*)((nint)p + 13964) = 1;
+        *(int*)((nint)p + 13968) = 0;
+        int readIndex;
+        readIndex = 0;
+        readEntry = (OciInterface*)((nint)p + 60);
+        // This loop has no count guard; the count was set to 120 just above.
+        do
+        {
+            *(int*)((nint)readEntry - 4) = 1;
+            *(int*)readEntry = 0;
+            *(int*)((nint)readEntry + 4) = 0;
+            *(int*)((nint)readEntry - 8) = 0;
+            readIndex = readIndex + 1;
+            readEntry = (OciInterface*)((nint)readEntry + 28);
+        } while (readIndex < *(int*)((nint)p + 4));
+        bindIndex = 0;
+        if (0 < *(int*)((nint)p + 8))
+        {
+            bindEntry = (OciInterface*)((nint)p + 3436);
+            do
+            {
+                *(int*)((nint)bindEntry - 16) = 1;
+                *(int*)bindEntry = 0;
+                *(int*)((nint)bindEntry + 4) = 0;
+                *(int*)((nint)bindEntry + 8) = 0;
+                *(int*)((nint)bindEntry - 28) = 0;
+                bindIndex = bindIndex + 1;
+                bindEntry = (OciInterface*)((nint)bindEntry + 48);
+            } while (bindIndex < *(int*)((nint)p + 8));
+        }
+        defineIndex = 0;
+        if (0 < *(int*)((nint)p + 12))
+        {
+            defineEntry = (OciInterface*)((nint)p + 9164);
+            do
+            {
+                *(int*)((nint)defineEntry - 4) = 0;
+                *(int*)defineEntry = 0;
+                *(int*)((nint)defineEntry + 4) = 0;
+                *(int*)((nint)defineEntry + 8) = 0;
+                *(int*)((nint)defineEntry + 12) = 1;
+                *(int*)((nint)defineEntry + 16) = 0;
+                *(int*)((nint)defineEntry + 20) = 0;
+                *(int*)((nint)defineEntry + 24) = -1;
+                *(int*)((nint)defineEntry + 28) = 0;
+                *(int*)((nint)defineEntry + 32) = 0;
+                defineIndex = defineIndex + 1;
+                defineEntry = (OciInterface*)((nint)defineEntry + 40);
+            } while (defineIndex < *(int*)((nint)p + 12));
+        }
+    }
+
+    /// <summary>
+    /// Maps a 1-based index to a 0-based slot in the 28-byte table. An index of -1 takes the next
+    /// slot from the counter at +16. Any other index of 0 or below returns -1.
+    /// </summary>
+    internal static unsafe int atp(OciInterface* p, int index)
+    {
+        int slot;
+
+        if (index == -1)
+        {
+            slot = *(int*)((nint)p + 16);
+            *(int*)((nint)p + 16) = slot + 1;
+        }
+        else if (index > 0)
+        {
+            slot = index - 1;
+            // Re-setting a slot that is already set does not count it twice.
+            if (*(int*)((slot + 2) * 28 + (nint)p) == 1)
+            {
+                *(int*)((nint)p + 16) = *(int*)((nint)p + 16) + 1;
+            }
+        }
+        else
+        {
+            return -1;
+        }
+        return slot;
+    }
+
+    /// <summary>
+    /// Accepts indexes from 1 up to one less than the capacity at +8. With 120 slots, the valid
+    /// indexes are 1 to 119. Anything else returns -1.
+    /// </summary>
+    internal static unsafe int atq(OciInterface* p, int index)
+    {
+        if (index >= 1 && index < *(int*)((nint)p + 8))
+        {
+            int slot;
+            slot = index - 1;
+            // The counter at +20 grows only when the slot is still marked unset.
+            if (*(int*)((nint)p + slot * 48 + 3420) == 1)
+            {
+                *(int*)((nint)p + 20) = *(int*)((nint)p + 20) + 1;
+            }
+            return slot;
+        }
+
+        return -1;
+    }
+
+    internal static unsafe void atr(CProgressDlg* p)
+    {
+    }
+
+    internal static unsafe int atv(CProgressDlg* p)
+    {
+        atw(p);
+        return bgf((CWnd*)p);
+    }
+
+    /// <summary>
+    /// Re-enables the parent only if atx disabled it, as recorded at +220. The flag is then
+    /// cleared, so later calls do nothing.
+    /// </summary>
+    internal static unsafe void atw(CProgressDlg* p)
+    {
+        if (*(int*)((nint)p + 220) != 0)
+        {
+            CWnd* parentWindow = *(CWnd**)((nint)p + 104);
+            if (parentWindow != null)
+            {
+                bbw(parentWindow, 1);
+            }
+        }
+        *(int*)((nint)p + 220) = 0;
+    }
+
+    /// <summary>
+    /// The parent is disabled before the dialog (template 103) is created. If creation fails, atw
+    /// restores the parent and 0 is returned.
+    /// </summary>
+    internal static unsafe int atx(CProgressDlg* p, CWnd* pParent)
+    {
+        CWnd* parentWindow;
+        parentWindow = bgd(pParent, 0);
+        *(CWnd**)((nint)p + 104) = parentWindow;
+        if (parentWindow != null)
+        {
+            if (bgc(parentWindow) != 0)
+            {
+                bbw(*(CWnd**)((nint)p + 104), 0);
+                *(int*)((nint)p + 220) = 1;
+            }
+        }
+
+        if (aho((CDialog*)p, 103, pParent) == 0)
+        {
+            atw(p);
+            return 0;
+        }
+
+        return 1;
+    }
+
+    internal static unsafe void aty(CProgressDlg* p, CDataExchange* pDX)
+    {
+        DDX_Control(pDX, 1003, (CWnd*)((nint)p + 116));
+    }
+
+    internal static unsafe AFX_MSGMAP* atz(CProgressDlg* p)
+    {
+        return aua();
+    }
+
+    internal static unsafe void aub(CProgressDlg* p)
+    {
+        *(int*)((nint)p + 216) = 1;
+    }
+
+    internal static unsafe void auc(CProgressDlg* p, int nLower, int nUpper)
+    {
+        *(int*)((nint)p + 204) = nLower;
+        *(int*)((nint)p + 208) = nUpper;
+        // 1025 is PBM_SETRANGE. The low word holds the lower bound and the high word the upper
+        // bound, each cut to 16 bits. For example, 0..100 gives 0x00640000, and an upper bound of
+        // 70000 becomes 4464.
+        SendMessageA(*(HWND__**)((nint)p + 148), 1025, 0, (ushort)nUpper << 16 | (ushort)nLower);
+    }
+
+    internal static unsafe int aud(CProgressDlg* p, int nStep)
+    {
+        *(int*)((nint)p + 212) = nStep;
+        // 1028 is PBM_SETSTEP, which returns the previous step. The new step is also kept at +212
+        // for aue.
+        return SendMessageA(*(HWND__**)((nint)p + 148), 1028, (uint)nStep, 0);
+    }
+
+    /// <summary>
+    /// 1029 is PBM_STEPIT, which returns the position before the step. aug receives that position
+    /// plus the stored step, for example 40 + 10 = 50.
+    /// </summary>
+    internal static unsafe int aue(CProgressDlg* p)
+    {
+        auf(p);
+        int position;
+        position = SendMessageA(*(HWND__**)((nint)p + 148), 1029, 0, 0);
+        aug(p, *(int*)((nint)p + 212) + position);
+        return position;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool aul(CRegistrationStatusHelper* p)
+    {
+        return *(byte*)((nint)p + 28) != 0;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool aum(CRegistrationStatusHelper* p)
+    {
+        return *(byte*)((nint)p + 30) != 0;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool aun(CRegistrationStatusHelper* p)
+    {
+        return *(byte*)((nint)p + 29) != 0;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool auo(CRegistrationStatusHelper* p)
+    {
+        return *(byte*)((nint)p + 20) != 0;
+    }
+
+    internal static unsafe int aup(CRegistrationStatusHelper* p)
+    {
+        return *(int*)((nint)p + 4);
+    }
+
+    /// <summary>
+    /// Runs only while the licence file is marked open (flag at +21). The handle and flag are
+    /// cleared afterwards, so a second call does nothing.
+    /// </summary>
+    internal static unsafe void auu(CRegistrationStatusHelper* p)
+    {
+        if (*(byte*)((nint)p + 21) == 1)
+        {
+            pp_upddate(*(int*)((nint)p + 24), 0);
+            pp_lfclose(*(int*)((nint)p + 24));
+            *(int*)((nint)p + 24) = 0;
+            *(byte*)((nint)p + 21) = 0;
+        }
+    }
+
+    internal static unsafe void auz(CRegistrationStatusDlg* p, CDataExchange* pDX)
+    {
+        DDX_Text(pDX, 1002, (ATL.m*)((nint)p + 124));
+    }
+
+    internal static unsafe AFX_MSGMAP* ava(CRegistrationStatusDlg* p)
+    {
+        return avb();
+    }
+
+    internal static unsafe void avd(CRegistrationStatusDlg* p)
+    {
+        auv(*(int*)((nint)p + 116), *(int*)((nint)p + 32));
+        avf(p);
+    }
+
+    internal static unsafe int ave(CRegistrationStatusDlg* p)
+    {
+        bfg((CDialog*)p);
+        avf(p);
+        return 1;
+    }
+
+    internal static unsafe LBarCode* avk(LUserBitmap* p)
+    {
+        return (LBarCode*)awa(tagLWRAPPEROBJECTTYPE.LW_BARCODE, (LBase*)p, 0);
+    }
+
+    internal static unsafe LDialog* avl(LUserBitmap* p)
+    {
+        return (LDialog*)awa(tagLWRAPPEROBJECTTYPE.LW_DIALOG, (LBase*)p, 0);
+    }
+
+    internal static unsafe LBitmapRgn* avm(LUserBitmap* p)
+    {
+        return (LBitmapRgn*)awa(tagLWRAPPEROBJECTTYPE.LW_BITMAPRGN, (LBase*)p, 0);
+    }
+
+    internal static unsafe LPaint* avn(LUserBitmap* p)
+    {
+        return (LPaint*)awa(tagLWRAPPEROBJECTTYPE.LW_PAINT, (LBase*)p, 0);
+    }
+
+    internal static unsafe LPaintEffect* avo(LUserBitmap* p)
+    {
+        return (LPaintEffect*)awa(tagLWRAPPEROBJECTTYPE.LW_PAINTEFFECT, (LBase*)p, 0);
+    }
+
+    internal static unsafe LTwain* avp(LUserBitmap* p)
+    {
+        return (LTwain*)awa(tagLWRAPPEROBJECTTYPE.LW_TWAIN, (LBase*)p, 0);
+    }
+
+    internal static unsafe LIsis* avq(LUserBitmap* p)
+    {
+        return (LIsis*)awa(tagLWRAPPEROBJECTTYPE.LW_ISIS, (LBase*)p, 0);
+    }
+
+    internal static unsafe LMemoryFile* avr(LUserBitmap* p)
+    {
+        return (LMemoryFile*)awa(tagLWRAPPEROBJECTTYPE.LW_MEMORYFILE, (LBase*)p, 0);
+    }
+
+    internal static unsafe LFile* avs(LUserBitmap* p)
+    {
+        return (LFile*)awa(tagLWRAPPEROBJECTTYPE.LW_FILE, (LBase*)p, 0);
+    }
+
+    internal static unsafe LPrint* avt(LUserBitmap* p)
+    {
+        return (LPrint*)awa(tagLWRAPPEROBJECTTYPE.LW_PRINT, (LBase*)p, 0);
+    }
+
+    internal static unsafe LScreenCapture* avu(LUserBitmap* p)
+    {
+        return (LScreenCapture*)awa(tagLWRAPPEROBJECTTYPE.LW_SCREENCAPTURE, (LBase*)p, 0);
+    }
+
+    internal static unsafe LVectorDialog* avv(LUserBitmap* p)
+    {
+        return (LVectorDialog*)awa(tagLWRAPPEROBJECTTYPE.LW_VECTORDIALOG, (LBase*)p, 0);
+    }
+
+    internal static unsafe LVectorFile* avw(LUserBitmap* p)
+    {
+        return (LVectorFile*)awa(tagLWRAPPEROBJECTTYPE.LW_VECTORFILE, (LBase*)p, 0);
+    }
+
+    internal static unsafe LVectorMemoryFile* avx(LUserBitmap* p)
+    {
+        return (LVectorMemoryFile*)awa(tagLWRAPPEROBJECTTYPE.LW_VECTORMEMORYFILE, (LBase*)p, 0);
+    }
+
+    internal static unsafe LVectorLayer* avy(LUserBitmap* p)
+    {
+        return (LVectorLayer*)awa(tagLWRAPPEROBJECTTYPE.LW_VECTORLAYER, (LBase*)p, 0);
+    }
+
+    internal static unsafe LVectorObject* avz(LUserBitmap* p)
+    {
+        return (LVectorObject*)awa(tagLWRAPPEROBJECTTYPE.LW_VECTORMEMORYFILE, (LBase*)p, 0);
+    }
+
+    internal static unsafe LBase* awb()
+    {
+        LUserTwain* instance;
+        instance = (LUserTwain*)@new(32);
+
+        bool constructed = false;
+        LUserTwain* result;
+        try
+        {
+            if (instance != null)
+            {
+                result = awh(instance);
+            }
+            else
+            {
+                result = null;
+            }
+            constructed = true;
+        }
+        finally
+        {
+            if (!constructed)
+            {
+                delete(instance);
+            }
+        }
+
+        return (LBase*)result;
+    }
+
+    internal static unsafe LBase* awc()
+    {
+        LUserScrCapture* instance;
+        instance = (LUserScrCapture*)@new(452);
+        bool constructed = false;
+        LUserScrCapture* result;
+        try
+        {
+            if (instance != null)
+            {
+                result = awl(instance);
+            }
+            else
+            {
+                result = null;
+            }
+            constructed = true;
+        }
+        finally
+        {
+            if (!constructed)
+            {
+                delete(instance);
+            }
+        }
+
+        return (LBase*)result;
+    }
+
+    internal static unsafe LBase* awd()
+    {
+        LUserIsis* instance;
+        instance = (LUserIsis*)@new(32);
+        bool constructed = false;
+        LUserIsis* result;
+        try
+        {
+            if (instance != null)
+            {
+                result = awp(instance);
+            }
+            else
+            {
+                result = null;
+            }
+            constructed = true;
+        }
+        finally
+        {
+            if (!constructed)
+            {
+                delete(instance);
+            }
+        }
+
+        return (LBase*)result;
+    }
+
+    internal static unsafe CObject* awt()
+    {
+        CVelgPas* instance;
+
+        instance = (CVelgPas*)@new(22064);
+
+        bool constructed = false;
+        CVelgPas* result;
+        try
+        {
+            if (instance != null)
+            {
+                result = awx(instance);
+            }
+            else
+            {
+                result = null;
+            }
+            constructed = true;
+        }
+        finally
+        {
+            if (!constructed)
+            {
+                // The unwind helper releases the memory through afy when the constructor throws.
+                ___CxxCallUnwindDelDtor((delegate* <void*, void>)(&afy), (void*)instance);
+            }
+        }
+
+        return (CObject*)result;
+    }
+
+    internal static unsafe CRuntimeClass* awu()
+    {
+        return bcg();
+    }
+
+    internal static unsafe void axa(CVelgPas* p, CView* pSender, int lHint, CObject* pHint)
+    {
+    }
+
+    internal static unsafe void axb(CVelgPas* p, CDataExchange* pDX)
+    {
+        DDX_Text(pDX, 112, (ATL.m*)((nint)p + 156));
+        DDX_Text(pDX, 113, (ATL.m*)((nint)p + 160));
+        DDX_Text(pDX, 2012, (ATL.m*)((nint)p + 164));
+    }
+
+    internal static unsafe AFX_MSGMAP* axc(CVelgPas* p)
+    {
+        return axd();
+    }
+
+    internal static unsafe void axt(CVelgPas* p)
+    {
+    }
+
+    internal static unsafe void axw(CDataBruker* p, CDC* pDC, TGrafiskObjekt* aStTxt)
+    {
+    }
+
+    internal static unsafe int axx(CDataBruker* p)
+    {
+        return *(int*)((nint)p + 96);
+    }
+
+    /// <summary>
+    /// Returns false only while the recorded DllMain reason is 1 (process attach) or 0 (process
+    /// detach). It returns true when no reason is recorded or when the other reason field is set.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool axy()
+    {
+        if (__native_dllmain_reason == uint.MaxValue)
+        {
+            return true;
+        }
+        if (__native_vcclrit_reason != uint.MaxValue)
+        {
+            return true;
+        }
+        return __native_dllmain_reason != 1U && __native_dllmain_reason != 0U;
+    }
+
+    internal static unsafe int axz(void* cookie)
+    {
+        System.GC.KeepAlive(int.MaxValue);
+        return 0;
+    }
+}
