@@ -1095,7 +1095,7 @@ internal unsafe partial class Module1
 
     internal static unsafe LVectorObject* avz(LUserBitmap* p)
     {
-        return (LVectorObject*)awa(tagLWRAPPEROBJECTTYPE.LW_VECTORMEMORYFILE, (LBase*)p, 0);
+        return (LVectorObject*)awa(tagLWRAPPEROBJECTTYPE.LW_VECTOROBJECT, (LBase*)p, 0);
     }
 
     internal static unsafe LBase* awb()
