@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+[assembly: InternalsVisibleTo("Tests")]
+
+internal unsafe partial class Module1
+{
+    /// <summary>
+    /// The start: App.exe [statement | :name=value] ... Each statement runs with the :name=value
+    /// arguments given since the one before it bound as strings.
+    /// </summary>
+    internal static unsafe int Main(string[] args)
+    {
+        byte* Ansi(string text) => (byte*)Marshal.StringToHGlobalAnsi(text);
+        bool IsBind(string arg) => arg.StartsWith(":") && arg.Contains("=");
+        HWND__* Hwnd(void* wnd) => *(HWND__**)((nint)wnd + 32);
+
+        CMainView* view = (CMainView*)CreateObject(asd());
+        Create((CWnd*)view, 0, null);
+        SendMessageA(Hwnd(view), 5, 0, 600 << 16 | 800);
+        asp(view);
+        CVelgPas* form = (CVelgPas*)CreateObject(awu());
+        Create((CWnd*)form, 105, (CWnd*)view);
+        bat((CView*)form);
+
+        CRegistrationStatusHelper* helper = (CRegistrationStatusHelper*)@new(32);
+        aur(helper, Ansi(ConfigurationManager.AppSettings["LicenceFile"] ?? "app.lic"));
+        CRegistrationStatusDlg* dialog = avc((CRegistrationStatusDlg*)@new(128), helper);
+        aho((CDialog*)dialog, 104, (CWnd*)view);
+        Console.WriteLine("Registration: " + DlgText(Hwnd(dialog), 1002));
+
+        OCIEnv* environment;
+        OCIError* error;
+        OCISvcCtx* service;
+        OCIEnvCreate(&environment, 0, null, null, null, null, 0, null);
+        OCIHandleAlloc(environment, (void**)&error, 2, 0, null);
+        byte* database = Ansi(ConfigurationManager.AppSettings["Database"] ?? "app.db");
+        int status = OCILogon(environment, error, &service, null, 0, null, 0, database, (uint)strlen(database));
+        ociDefStructCLRHelper* cda = (ociDefStructCLRHelper*)@new(20);
+        *(OCIError**)((nint)cda + 4) = error;
+        *(OCISvcCtx**)((nint)cda + 8) = service;
+        *(OCIEnv**)((nint)cda + 16) = environment;
+
+        CProgressDlg* progress = att((CProgressDlg*)@new(228));
+        atx(progress, (CWnd*)view);
+        auc(progress, 0, args.Count(arg => !IsBind(arg)));
+        aud(progress, 1);
+        List<string> binds = new List<string>();
+        foreach (string arg in args.TakeWhile(arg => status >= 0))
+        {
+            if (IsBind(arg))
+            {
+                binds.Add(arg);
+                continue;
+            }
+            OciInterface* statement = asu((OciInterface*)@new(13988), null, cda, Ansi(arg), 1);
+            foreach (string bind in binds)
+            {
+                ATL.m* value = (ATL.m*)@new(4);
+                SetString((ATL.n*)value, bind.Substring(bind.IndexOf('=') + 1));
+                ath(statement, Ansi(bind.Substring(0, bind.IndexOf('='))), value, -1);
+            }
+            binds.Clear();
+            uint kind = 0;
+            status = atb(statement);
+            if (status >= 0)
+            {
+                OCIAttrGet(*(void**)((nint)statement + 13972), 4, &kind, null, 24, error);
+            }
+            if (status >= 0 && kind == 1)
+            {
+                // A query: execute, define each column as a CString, then fetch row by row.
+                status = asx(statement);
+                uint columns = 0;
+                OCIAttrGet(*(void**)((nint)statement + 13972), 4, &columns, null, 18, error);
+                ATL.m* cells = (ATL.m*)@new(4 * columns);
+                for (int column = 0; column < columns; column++)
+                {
+                    atk(statement, (ATL.m*)((nint)cells + 4 * column), column + 1, 255);
+                }
+                status = status < 0 ? status : atb(statement);
+                int rows = 0;
+                while (status >= 0 && (status = asz(statement)) >= 0 && status != 100)
+                {
+                    rows++;
+                    Console.WriteLine(string.Join(" | ", Enumerable.Range(0, (int)columns).Select(column => Str((ATL.n*)((nint)cells + 4 * column)))));
+                }
+                if (status >= 0)
+                {
+                    Console.WriteLine(rows + " rows");
+                }
+            }
+            else if (status >= 0)
+            {
+                status = asw(statement);
+                Console.WriteLine(arg + ": status " + status);
+            }
+            if (status >= 0)
+            {
+                aue(progress);
+                Console.WriteLine("Progress: " + DlgText(Hwnd(progress), 1004));
+            }
+            asv(statement);
+        }
+        if (status < 0)
+        {
+            byte* text = stackalloc byte[512];
+            OCIErrorGet(error, 1, null, null, text, 512, 2);
+            Console.WriteLine("Error: " + Marshal.PtrToStringAnsi((nint)text));
+            return 1;
+        }
+
+        LUserBitmap* bitmap = (LUserBitmap*)@new(16);
+        Console.WriteLine("TWAIN: " + typeid(avp(bitmap)));
+        Console.WriteLine("ISIS: " + typeid(avq(bitmap)));
+        Console.WriteLine("Screen capture: " + typeid(avu(bitmap)));
+
+        auu(helper);
+        atv(progress);
+        OCILogoff(service, error);
+        OCIHandleFree(error, 2);
+        OCIHandleFree(environment, 1);
+        bgf((CWnd*)dialog);
+        bgf((CWnd*)form);
+        bgf((CWnd*)view);
+        return 0;
+    }
+
+    internal static unsafe string DlgText(HWND__* dialog, int id)
+    {
+        byte* text = stackalloc byte[256];
+        GetDlgItemTextA(dialog, id, text, 256);
+        return Marshal.PtrToStringAnsi((nint)text);
+    }
+}
