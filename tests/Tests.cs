@@ -202,7 +202,7 @@ static unsafe class Tests
         aue(d);
         aue(d);
         Check(DlgText(H(d), 1004) == "100%", "a full bar shows 100%");
-        Check(aue(d) == 200 && aue(d) == 50 && DlgText(H(d), 1004) == "50%", "past the upper bound the bar wraps");
+        Check(aue(d) == 200 && DlgText(H(d), 1004) == "25%" && aue(d) == 50, "past the upper bound the bar and its percent wrap");
         SendMessageA(H(d), 0x111, 2, 0);
         Check(*(int*)((nint)d + 216) == 1, "Cancel sets the flag through OnCancel");
         atv(d);
