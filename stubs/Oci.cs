@@ -161,29 +161,28 @@ internal static unsafe class Oci
             }
             if (!query && sqlite3_step(s.st) != 101) return Fail(errhp, Marshal.PtrToStringAnsi(sqlite3_errmsg(c.db)));
         }
-        int status = 0;
-        for (uint row = 0; query && row < iters && status != 100 && status >= 0; row++)
-        {
-            int r = Fetch(s, errhp, row);
-            status = r != 0 ? r : status;
-        }
-        return status;
+        return query ? Fetch(s, errhp, iters) : 0;
     }
 
     internal static int OCIStmtFetch(OCIStmt* stmtp, OCIError* errhp, uint nrows, ushort orientation, uint mode)
     {
-        if (!(Of(stmtp) is Stmt s)) return -2;
+        return Of(stmtp) is Stmt s ? Fetch(s, errhp, nrows) : -2;
+    }
+
+    // Fetches up to nrows rows into the define arrays: 100 when fewer came, 1 when one was cut.
+    static int Fetch(Stmt s, OCIError* errhp, uint nrows)
+    {
         int status = 0;
         for (uint row = 0; row < nrows && status != 100 && status >= 0; row++)
         {
-            int r = Fetch(s, errhp, row);
+            int r = FetchRow(s, errhp, row);
             status = r != 0 ? r : status;
         }
         return status;
     }
 
     // Steps to the next row and writes it into element `row` of each define's arrays.
-    static int Fetch(Stmt s, OCIError* errhp, uint row)
+    static int FetchRow(Stmt s, OCIError* errhp, uint row)
     {
         int r = sqlite3_step(s.st);
         if (r == 101) return 100;
