@@ -831,12 +831,12 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Accepts indexes from 1 up to one less than the capacity at +8. With 120 slots, the valid
-    /// indexes are 1 to 119. Anything else returns -1.
+    /// Accepts indexes from 1 up to the capacity at +8. With 120 slots, the valid indexes are
+    /// 1 to 120. Anything else returns -1.
     /// </summary>
     internal static unsafe int atq(OciInterface* p, int index)
     {
-        if (index >= 1 && index < *(int*)((nint)p + 8))
+        if (index >= 1 && index <= *(int*)((nint)p + 8))
         {
             int slot;
             slot = index - 1;

@@ -69,7 +69,7 @@ static unsafe class Tests
         ath(p, null, &value, 5);
         ath(p, null, &value, 5);
         Check(*(int*)((nint)p + 16) == 3, "a bind slot set twice counts once");
-        Check(atq(p, 0) == -1 && atq(p, 120) == -1 && atq(p, 119) == 118, "define indexes are 1..119");
+        Check(atq(p, 0) == -1 && atq(p, 121) == -1 && atq(p, 120) == 119, "define indexes are 1..120");
         atk(p, &value, 2);
         atk(p, &value, 2);
         Check(*(int*)((nint)p + 20) == 2, "a define slot set twice counts once");
