@@ -383,7 +383,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe int ath(OciInterface* p, byte* idText, ATL.m* inp, int index)
+    internal static unsafe int ath(OciInterface* p, byte* idText, ATL.CStringT* inp, int index)
     {
         int slot;
         OciInterface* entry;
@@ -394,12 +394,12 @@ internal unsafe partial class Module1
             return slot;
         }
 
-        // For a string object, the buffer and its length come from bam and bap, and the type is 1
-        // (OCI character data).
+        // For a string object, the buffer and its length come from GetString and GetLength, and the
+        // type is 1 (OCI character data).
         entry = (OciInterface*)((nint)p + slot * 28);
         *(byte**)((nint)entry + 40) = idText;
-        *(void**)((nint)entry + 44) = bam((ATL.n*)inp);
-        *(int*)((nint)entry + 48) = bap((ATL.n*)inp);
+        *(void**)((nint)entry + 44) = GetString((ATL.CSimpleStringT*)inp);
+        *(int*)((nint)entry + 48) = GetLength((ATL.CSimpleStringT*)inp);
         *(int*)((nint)entry + 52) = 1;
         *(int*)((slot + 2) * 28 + (nint)p) = 0;
         return 0;
@@ -594,9 +594,9 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// bfx is asked for len+1 bytes, while len is recorded as the length.
+    /// GetBuffer is asked for len+1 bytes, while len is recorded as the length.
     /// </summary>
-    internal static unsafe int atk(OciInterface* p, ATL.m* inp, int index, int len)
+    internal static unsafe int atk(OciInterface* p, ATL.CStringT* inp, int index, int len)
     {
         int slot;
         OciInterface* entry;
@@ -608,7 +608,7 @@ internal unsafe partial class Module1
         }
 
         entry = (OciInterface*)((nint)p + slot * 48);
-        *(void**)((nint)entry + 3400) = bfx((ATL.n*)inp, len + 1);
+        *(void**)((nint)entry + 3400) = GetBuffer((ATL.CSimpleStringT*)inp, len + 1);
         *(int*)((nint)entry + 3404) = len;
         *(int*)((slot + 71) * 48 + (nint)p) = 1;
         uint rows;
@@ -620,7 +620,7 @@ internal unsafe partial class Module1
         *(short**)((nint)entry + 3416) = lengthSlot;
         *(int*)((nint)entry + 3420) = 0;
         *(int*)((nint)entry + 3424) = 1;
-        *(ATL.m**)((nint)entry + 3428) = inp;
+        *(ATL.CStringT**)((nint)entry + 3428) = inp;
         *(int*)((nint)entry + 3432) = 0;
         if (*(int*)((nint)entry + 3440) == 0)
         {
@@ -997,7 +997,7 @@ internal unsafe partial class Module1
 
     internal static unsafe void auz(CRegistrationStatusDlg* p, CDataExchange* pDX)
     {
-        DDX_Text(pDX, 1002, (ATL.m*)((nint)p + 124));
+        DDX_Text(pDX, 1002, (ATL.CStringT*)((nint)p + 124));
     }
 
     internal static unsafe AFX_MSGMAP* ava(CRegistrationStatusDlg* p)
@@ -1229,9 +1229,9 @@ internal unsafe partial class Module1
 
     internal static unsafe void axb(CVelgPas* p, CDataExchange* pDX)
     {
-        DDX_Text(pDX, 112, (ATL.m*)((nint)p + 156));
-        DDX_Text(pDX, 113, (ATL.m*)((nint)p + 160));
-        DDX_Text(pDX, 2012, (ATL.m*)((nint)p + 164));
+        DDX_Text(pDX, 112, (ATL.CStringT*)((nint)p + 156));
+        DDX_Text(pDX, 113, (ATL.CStringT*)((nint)p + 160));
+        DDX_Text(pDX, 2012, (ATL.CStringT*)((nint)p + 164));
     }
 
     internal static unsafe AFX_MSGMAP* axc(CVelgPas* p)

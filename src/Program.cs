@@ -60,8 +60,8 @@ internal unsafe partial class Module1
             OciInterface* statement = asu((OciInterface*)@new(13988), null, cda, Ansi(arg), 1);
             foreach (string bind in binds)
             {
-                ATL.m* value = (ATL.m*)@new(4);
-                SetString((ATL.n*)value, bind.Substring(bind.IndexOf('=') + 1));
+                ATL.CStringT* value = (ATL.CStringT*)@new(4);
+                SetString((ATL.CSimpleStringT*)value, bind.Substring(bind.IndexOf('=') + 1));
                 ath(statement, Ansi(bind.Substring(0, bind.IndexOf('='))), value, -1);
             }
             binds.Clear();
@@ -77,17 +77,17 @@ internal unsafe partial class Module1
                 status = asx(statement);
                 uint columns = 0;
                 OCIAttrGet(*(void**)((nint)statement + 13972), 4, &columns, null, 18, error);
-                ATL.m* cells = (ATL.m*)@new(4 * columns);
+                ATL.CStringT* cells = (ATL.CStringT*)@new(4 * columns);
                 for (int column = 0; column < columns; column++)
                 {
-                    atk(statement, (ATL.m*)((nint)cells + 4 * column), column + 1, 255);
+                    atk(statement, (ATL.CStringT*)((nint)cells + 4 * column), column + 1, 255);
                 }
                 status = status < 0 ? status : atb(statement);
                 int rows = 0;
                 while (status >= 0 && (status = asz(statement)) >= 0 && status != 100)
                 {
                     rows++;
-                    Console.WriteLine(string.Join(" | ", Enumerable.Range(0, (int)columns).Select(column => Str((ATL.n*)((nint)cells + 4 * column)))));
+                    Console.WriteLine(string.Join(" | ", Enumerable.Range(0, (int)columns).Select(column => Str((ATL.CSimpleStringT*)((nint)cells + 4 * column)))));
                 }
                 if (status >= 0)
                 {

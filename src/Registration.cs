@@ -52,7 +52,7 @@ internal unsafe partial class Module1
         CRegistrationStatusHelper* helper = *(CRegistrationStatusHelper**)((nint)p + 120);
         aus(helper);
         string text = aul(helper) ? "Registered" : auo(helper) ? "Not registered: the licence has expired" : "Not registered: " + aup(helper) + " days left";
-        SetString((ATL.n*)((nint)p + 124), text);
+        SetString((ATL.CSimpleStringT*)((nint)p + 124), text);
         UpdateData((CWnd*)p, 0);
     }
 }

@@ -63,7 +63,7 @@ internal unsafe partial class Module1
             OciInterface* entry = (OciInterface*)((nint)p + 3400 + index * 48);
             if (*(int*)((nint)entry + 20) == 0 && *(int*)((nint)entry + 24) == 1)
             {
-                ReleaseBuffer(*(ATL.n**)((nint)entry + 28), *(short*)((nint)entry + 12));
+                ReleaseBuffer(*(ATL.CSimpleStringT**)((nint)entry + 28), *(short*)((nint)entry + 12));
             }
         }
     }

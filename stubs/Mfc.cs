@@ -23,8 +23,8 @@ namespace ATL
 {
     // CStringT and its base CSimpleStringT: one word, the text, with the capacity at -8 and the
     // length at -4. A null word is the empty string.
-    internal struct m { }
-    internal struct n { }
+    internal struct CStringT { }
+    internal struct CSimpleStringT { }
 }
 
 internal static unsafe class Mfc
@@ -80,16 +80,16 @@ internal static unsafe class Mfc
     // ATL CString: GetString, GetLength, GetBuffer, ReleaseBuffer and assignment.
     static readonly byte* empty = (byte*)@new(1);
 
-    internal static byte* bam(ATL.n* s) => *(byte**)s != null ? *(byte**)s : empty;
-    internal static int bap(ATL.n* s) => *(byte**)s == null ? 0 : ((int*)*(byte**)s)[-1];
+    internal static byte* GetString(ATL.CSimpleStringT* s) => *(byte**)s != null ? *(byte**)s : empty;
+    internal static int GetLength(ATL.CSimpleStringT* s) => *(byte**)s == null ? 0 : ((int*)*(byte**)s)[-1];
 
-    internal static byte* bfx(ATL.n* s, int n)
+    internal static byte* GetBuffer(ATL.CSimpleStringT* s, int n)
     {
         byte* d = *(byte**)s;
         if (d == null || ((int*)d)[-2] < n)
         {
             byte* b = (byte*)@new((uint)n + 9) + 8;
-            int len = bap(s);
+            int len = GetLength(s);
             for (int i = 0; i < len; i++) b[i] = d[i];
             ((int*)b)[-2] = n;
             ((int*)b)[-1] = len;
@@ -99,21 +99,21 @@ internal static unsafe class Mfc
         return d;
     }
 
-    internal static void ReleaseBuffer(ATL.n* s, int n)
+    internal static void ReleaseBuffer(ATL.CSimpleStringT* s, int n)
     {
-        byte* d = bfx(s, n);
+        byte* d = GetBuffer(s, n);
         ((int*)d)[-1] = n;
         d[n] = 0;
     }
 
-    internal static void SetString(ATL.n* s, string text)
+    internal static void SetString(ATL.CSimpleStringT* s, string text)
     {
         byte[] b = Encoding.UTF8.GetBytes(text);
-        Marshal.Copy(b, 0, (nint)bfx(s, b.Length), b.Length);
+        Marshal.Copy(b, 0, (nint)GetBuffer(s, b.Length), b.Length);
         ReleaseBuffer(s, b.Length);
     }
 
-    internal static string Str(ATL.n* s) => Encoding.UTF8.GetString(bam(s), bap(s));
+    internal static string Str(ATL.CSimpleStringT* s) => Encoding.UTF8.GetString(GetString(s), GetLength(s));
 
     // The window table. An HWND is a window's index + 1; a destroyed window's entry is null.
     sealed class Win
@@ -184,10 +184,10 @@ internal static unsafe class Mfc
 
     static Win Item(CDataExchange* dx, int id) => W(GetDlgItem(H(*(CWnd**)((nint)dx + 4)), id));
 
-    internal static void DDX_Text(CDataExchange* dx, int id, ATL.m* s)
+    internal static void DDX_Text(CDataExchange* dx, int id, ATL.CStringT* s)
     {
-        if (*(int*)dx != 0) SetString((ATL.n*)s, Item(dx, id).text);
-        else Item(dx, id).text = Str((ATL.n*)s);
+        if (*(int*)dx != 0) SetString((ATL.CSimpleStringT*)s, Item(dx, id).text);
+        else Item(dx, id).text = Str((ATL.CSimpleStringT*)s);
     }
 
     internal static void DDX_Control(CDataExchange* dx, int id, CWnd* c)

@@ -51,7 +51,7 @@ static unsafe class Tests
     static T* New<T>(uint size) where T : unmanaged => (T*)@new(size);
     static byte* Ansi(string text) => (byte*)Marshal.StringToHGlobalAnsi(text);
     static HWND__* H(void* wnd) => *(HWND__**)((nint)wnd + 32);
-    static ATL.n* CStr(void* owner, int offset) => (ATL.n*)((nint)owner + offset);
+    static ATL.CSimpleStringT* CStr(void* owner, int offset) => (ATL.CSimpleStringT*)((nint)owner + offset);
 
     static OciInterface* Wrapper()
     {
@@ -85,16 +85,16 @@ static unsafe class Tests
         Check(*(byte**)((nint)p + 40) == name && *(int**)((nint)p + 44) == &value && *(int*)((nint)p + 48) == 4 && *(int*)((nint)p + 52) == 3 && *(int*)((nint)p + 56) == 0, "ath writes an integer entry and clears its flag");
         ati(p, name, (byte*)&value, 9, 2);
         Check(*(int*)((nint)p + 76) == 9 && *(int*)((nint)p + 80) == 24 && *(int*)((nint)p + 84) == 0, "ati writes a binary entry");
-        ATL.m* text = New<ATL.m>(4);
-        SetString((ATL.n*)text, "abc");
+        ATL.CStringT* text = New<ATL.CStringT>(4);
+        SetString((ATL.CSimpleStringT*)text, "abc");
         ath(p, name, text, 3);
-        Check(*(byte**)((nint)p + 100) == bam((ATL.n*)text) && *(int*)((nint)p + 104) == 3 && *(int*)((nint)p + 108) == 1, "ath writes a CString entry");
+        Check(*(byte**)((nint)p + 100) == GetString((ATL.CSimpleStringT*)text) && *(int*)((nint)p + 104) == 3 && *(int*)((nint)p + 108) == 1, "ath writes a CString entry");
         atj(p, (byte*)&value, 1, 4);
         Check(ata(p) == 0, "no entry needs atc yet");
         Check(*(int*)((nint)p + 3408) == 24 && *(int*)((nint)p + 3420) == 0 && *(void**)((nint)p + 3440) != null, "atj writes a binary define with a row buffer");
         atk(p, text, 2, 10);
         byte* entry = (byte*)p + 3448;
-        Check(*(int*)(entry + 8) == 1 && *(short**)(entry + 16) == (short*)(entry + 12) && *(int*)(entry + 24) == 1 && *(ATL.m**)(entry + 28) == text, "atk writes a CString define");
+        Check(*(int*)(entry + 8) == 1 && *(short**)(entry + 16) == (short*)(entry + 12) && *(int*)(entry + 24) == 1 && *(ATL.CStringT**)(entry + 28) == text, "atk writes a CString define");
         Check(ata(p) == 1, "a CString define needs atc");
         byte* sql = Ansi("select 1");
         atd(p, null, null, null);
@@ -123,15 +123,15 @@ static unsafe class Tests
         asv(p);
         p = Statement(cda, "insert into t (n, s, b) values (:n, :s, :b)", 1);
         int number = 1;
-        ATL.m* text = New<ATL.m>(4);
-        SetString((ATL.n*)text, "one");
+        ATL.CStringT* text = New<ATL.CStringT>(4);
+        SetString((ATL.CSimpleStringT*)text, "one");
         byte* blob = stackalloc byte[] { 1, 2, 3 };
         ath(p, Ansi(":n"), &number, -1);
         ath(p, Ansi(":s"), text, -1);
         ati(p, Ansi(":b"), blob, 3, -1);
         Check(asw(p) == 0, "first insert");
         number = 2;
-        SetString((ATL.n*)text, "twenty");
+        SetString((ATL.CSimpleStringT*)text, "twenty");
         ath(p, Ansi(":s"), text, 2);
         Check(asw(p) == 0, "second insert");
         asv(p);
@@ -139,7 +139,7 @@ static unsafe class Tests
         p = Statement(cda, "select n, s, b, z, n from t order by n", 1);
         int n = 0;
         short shortN = 0, blobLength = 0, zLength = 0;
-        ATL.m* s = New<ATL.m>(4);
+        ATL.CStringT* s = New<ATL.CStringT>(4);
         byte* b = stackalloc byte[8];
         sbyte* z = stackalloc sbyte[8];
         atk(p, &n, 1);
@@ -148,9 +148,9 @@ static unsafe class Tests
         atk(p, z, 4, 8, &zLength);
         atk(p, &shortN, 5);
         Check(asx(p) == 0 && n == 0, "asx fetches no row");
-        Check(asz(p) == 0 && n == 1 && shortN == 1 && Str((ATL.n*)s) == "one" && blobLength == 3 && b[2] == 3, "first row");
+        Check(asz(p) == 0 && n == 1 && shortN == 1 && Str((ATL.CSimpleStringT*)s) == "one" && blobLength == 3 && b[2] == 3, "first row");
         Check(**(short**)((nint)p + 3584) == -1, "a NULL column sets the indicator to -1");
-        Check(asz(p) == 0 && n == 2 && Str((ATL.n*)s) == "twenty", "second row");
+        Check(asz(p) == 0 && n == 2 && Str((ATL.CSimpleStringT*)s) == "twenty", "second row");
         Check(asz(p) == 100, "fetch ends with 100");
         asv(p);
 
