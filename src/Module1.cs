@@ -18,12 +18,12 @@ internal unsafe partial class Module1
 
     internal static unsafe void asp(CMainView* p)
     {
-        bat((CView*)p);
+        OnInitialUpdate((CView*)p);
     }
 
     internal static unsafe void asq(CMainView* p, uint nType, int cx, int cy)
     {
-        azy((CWnd*)p);
+        Default((CWnd*)p);
         asr(p);
     }
 
@@ -91,8 +91,8 @@ internal unsafe partial class Module1
                 buffer = *(void**)((nint)bindEntry + 32);
                 if (buffer != null)
                 {
-                    // This is the per-entry row buffer that bcy allocates in the 48-byte setters.
-                    bau(buffer);
+                    // This is the per-entry row buffer that @new allocates in the 48-byte setters.
+                    delete(buffer);
                 }
 
                 bindType = *(int*)bindEntry;
@@ -471,7 +471,7 @@ internal unsafe partial class Module1
             {
                 size = uint.MaxValue;
             }
-            *(void**)((nint)entry + 3440) = bcy(size);
+            *(void**)((nint)entry + 3440) = @new(size);
         }
         return 0;
     }
@@ -510,7 +510,7 @@ internal unsafe partial class Module1
             {
                 size = uint.MaxValue;
             }
-            *(void**)((nint)entry + 3440) = bcy(size);
+            *(void**)((nint)entry + 3440) = @new(size);
         }
         return 0;
     }
@@ -549,7 +549,7 @@ internal unsafe partial class Module1
             {
                 size = uint.MaxValue;
             }
-            *(void**)((nint)entry + 3440) = bcy(size);
+            *(void**)((nint)entry + 3440) = @new(size);
         }
         return 0;
     }
@@ -588,7 +588,7 @@ internal unsafe partial class Module1
             {
                 size = uint.MaxValue;
             }
-            *(void**)((nint)entry + 3440) = bcy(size);
+            *(void**)((nint)entry + 3440) = @new(size);
         }
         return 0;
     }
@@ -634,7 +634,7 @@ internal unsafe partial class Module1
             {
                 size = uint.MaxValue;
             }
-            *(void**)((nint)entry + 3440) = bcy(size);
+            *(void**)((nint)entry + 3440) = @new(size);
         }
         return 0;
     }
@@ -673,7 +673,7 @@ internal unsafe partial class Module1
             {
                 size = uint.MaxValue;
             }
-            *(void**)((nint)entry + 3440) = bcy(size);
+            *(void**)((nint)entry + 3440) = @new(size);
         }
         return 0;
     }
@@ -712,7 +712,7 @@ internal unsafe partial class Module1
             {
                 size = uint.MaxValue;
             }
-            *(void**)((nint)entry + 3440) = bcy(size);
+            *(void**)((nint)entry + 3440) = @new(size);
         }
         return 0;
     }
@@ -858,7 +858,7 @@ internal unsafe partial class Module1
     internal static unsafe int atv(CProgressDlg* p)
     {
         atw(p);
-        return bgf((CWnd*)p);
+        return DestroyWindow((CWnd*)p);
     }
 
     /// <summary>
@@ -872,7 +872,7 @@ internal unsafe partial class Module1
             CWnd* parentWindow = *(CWnd**)((nint)p + 104);
             if (parentWindow != null)
             {
-                bbw(parentWindow, 1);
+                EnableWindow(parentWindow, 1);
             }
         }
         *(int*)((nint)p + 220) = 0;
@@ -885,18 +885,18 @@ internal unsafe partial class Module1
     internal static unsafe int atx(CProgressDlg* p, CWnd* pParent)
     {
         CWnd* parentWindow;
-        parentWindow = bgd(pParent, 0);
+        parentWindow = GetSafeOwner(pParent, 0);
         *(CWnd**)((nint)p + 104) = parentWindow;
         if (parentWindow != null)
         {
-            if (bgc(parentWindow) != 0)
+            if (IsWindowEnabled(parentWindow) != 0)
             {
-                bbw(*(CWnd**)((nint)p + 104), 0);
+                EnableWindow(*(CWnd**)((nint)p + 104), 0);
                 *(int*)((nint)p + 220) = 1;
             }
         }
 
-        if (aho((CDialog*)p, 103, pParent) == 0)
+        if (Create((CDialog*)p, 103, pParent) == 0)
         {
             atw(p);
             return 0;
@@ -1013,7 +1013,7 @@ internal unsafe partial class Module1
 
     internal static unsafe int ave(CRegistrationStatusDlg* p)
     {
-        bfg((CDialog*)p);
+        OnInitDialog((CDialog*)p);
         avf(p);
         return 1;
     }
@@ -1210,8 +1210,8 @@ internal unsafe partial class Module1
         {
             if (!constructed)
             {
-                // The unwind helper releases the memory through afy when the constructor throws.
-                ___CxxCallUnwindDelDtor((delegate* <void*, void>)(&afy), (void*)instance);
+                // The unwind helper releases the memory through delete when the constructor throws.
+                ___CxxCallUnwindDelDtor((delegate* <void*, void>)(&delete), (void*)instance);
             }
         }
 

@@ -25,12 +25,12 @@ internal unsafe partial class Module1
         asp(view);
         CVelgPas* form = (CVelgPas*)CreateObject(awu());
         Create((CWnd*)form, 105, (CWnd*)view);
-        bat((CView*)form);
+        OnInitialUpdate((CView*)form);
 
         CRegistrationStatusHelper* helper = (CRegistrationStatusHelper*)@new(32);
         aur(helper, Ansi(ConfigurationManager.AppSettings["LicenceFile"] ?? "app.lic"));
         CRegistrationStatusDlg* dialog = avc((CRegistrationStatusDlg*)@new(128), helper);
-        aho((CDialog*)dialog, 104, (CWnd*)view);
+        Create((CDialog*)dialog, 104, (CWnd*)view);
         Console.WriteLine("Registration: " + DlgText(Hwnd(dialog), 1002));
 
         OCIEnv* environment;
@@ -124,9 +124,9 @@ internal unsafe partial class Module1
         OCILogoff(service, error);
         OCIHandleFree(error, 2);
         OCIHandleFree(environment, 1);
-        bgf((CWnd*)dialog);
-        bgf((CWnd*)form);
-        bgf((CWnd*)view);
+        DestroyWindow((CWnd*)dialog);
+        DestroyWindow((CWnd*)form);
+        DestroyWindow((CWnd*)view);
         return 0;
     }
 

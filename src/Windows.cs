@@ -19,7 +19,7 @@ internal unsafe partial class Module1
     static readonly AFX_MSGMAP* registrationMap = BEGIN_MESSAGE_MAP(0x111, 1001, (delegate*<CRegistrationStatusDlg*, void>)&avd);
     static readonly AFX_MSGMAP* velgPasMap = BEGIN_MESSAGE_MAP(0, 0, null);
     static readonly void** mainViewVtbl = Vtbl((delegate*<CMainView*, AFX_MSGMAP*>)&asj, null, null, null);
-    static readonly void** progressVtbl = Vtbl((delegate*<CProgressDlg*, AFX_MSGMAP*>)&atz, (delegate*<CProgressDlg*, CDataExchange*, void>)&aty, (delegate*<CDialog*, int>)&bfg, (delegate*<CProgressDlg*, void>)&aub);
+    static readonly void** progressVtbl = Vtbl((delegate*<CProgressDlg*, AFX_MSGMAP*>)&atz, (delegate*<CProgressDlg*, CDataExchange*, void>)&aty, (delegate*<CDialog*, int>)&OnInitDialog, (delegate*<CProgressDlg*, void>)&aub);
     static readonly void** registrationVtbl = Vtbl((delegate*<CRegistrationStatusDlg*, AFX_MSGMAP*>)&ava, (delegate*<CRegistrationStatusDlg*, CDataExchange*, void>)&auz, (delegate*<CRegistrationStatusDlg*, int>)&ave, null);
     static readonly void** velgPasVtbl = Vtbl((delegate*<CVelgPas*, AFX_MSGMAP*>)&axc, (delegate*<CVelgPas*, CDataExchange*, void>)&axb, null, null);
     static readonly CRuntimeClass* mainViewClass = IMPLEMENT_DYNCREATE("CMainView", 84, &asb);

@@ -41,9 +41,6 @@ internal static unsafe class Mfc
     }
 
     internal static void delete(void* p) => Marshal.FreeHGlobal((nint)p);
-    internal static void afy(void* p) => delete(p);
-    internal static void* bcy(uint size) => @new(size);
-    internal static void bau(void* p) => delete(p);
     internal static void ___CxxCallUnwindDelDtor(delegate*<void*, void> dtor, void* p) => dtor(p);
 
     internal static int strlen(byte* s)
@@ -157,7 +154,7 @@ internal static unsafe class Mfc
     }
 
     // CDialog::Create, then its OnInitDialog.
-    internal static int aho(CDialog* p, int nIDTemplate, CWnd* pParent)
+    internal static int Create(CDialog* p, int nIDTemplate, CWnd* pParent)
     {
         if (Create((CWnd*)p, nIDTemplate, pParent) == 0) return 0;
         ((delegate*<void*, int>)V(p, 2))(p);
@@ -179,8 +176,8 @@ internal static unsafe class Mfc
     }
 
     // CDialog::OnInitDialog and CView::OnInitialUpdate.
-    internal static int bfg(CDialog* p) => UpdateData((CWnd*)p, 0);
-    internal static void bat(CView* p) => UpdateData((CWnd*)p, 0);
+    internal static int OnInitDialog(CDialog* p) => UpdateData((CWnd*)p, 0);
+    internal static void OnInitialUpdate(CView* p) => UpdateData((CWnd*)p, 0);
 
     static Win Item(CDataExchange* dx, int id) => W(GetDlgItem(H(*(CWnd**)((nint)dx + 4)), id));
 
@@ -225,7 +222,7 @@ internal static unsafe class Mfc
     }
 
     // CWnd::DestroyWindow: the window and its controls; their CWnd objects lose their HWND.
-    internal static int bgf(CWnd* p)
+    internal static int DestroyWindow(CWnd* p)
     {
         int h = (int)H(p);
         for (int i = 0; i < wins.Count; i++)
@@ -240,7 +237,7 @@ internal static unsafe class Mfc
     }
 
     // CWnd::EnableWindow: returns nonzero when the window was disabled before.
-    internal static int bbw(CWnd* p, int bEnable)
+    internal static int EnableWindow(CWnd* p, int bEnable)
     {
         Win w = W(H(p));
         int was = 1 - w.enabled;
@@ -248,10 +245,10 @@ internal static unsafe class Mfc
         return was;
     }
 
-    internal static int bgc(CWnd* p) => W(H(p)).enabled;
+    internal static int IsWindowEnabled(CWnd* p) => W(H(p)).enabled;
 
     // CWnd::GetSafeOwner: the top-level window above pParent.
-    internal static CWnd* bgd(CWnd* pParent, int pWndTop)
+    internal static CWnd* GetSafeOwner(CWnd* pParent, int pWndTop)
     {
         if (pParent == null) return null;
         Win w = W(H(pParent));
@@ -260,7 +257,7 @@ internal static unsafe class Mfc
     }
 
     // CWnd::Default: the stand-in's default window procedure handles nothing.
-    internal static int azy(CWnd* p) => 0;
+    internal static int Default(CWnd* p) => 0;
 
     internal static int InvalidateRect(HWND__* h, void* rect, int bErase)
     {

@@ -194,7 +194,7 @@ static unsafe class Tests
     {
         CMainView* view = MainView();
         CProgressDlg* d = att(New<CProgressDlg>(228));
-        Check(atx(d, (CWnd*)view) == 1 && bgc((CWnd*)view) == 0, "create disables the parent");
+        Check(atx(d, (CWnd*)view) == 1 && IsWindowEnabled((CWnd*)view) == 0, "create disables the parent");
         auc(d, 0, 200);
         Check(aud(d, 50) == 10, "the step was 10");
         Check(aue(d) == 0 && DlgText(H(d), 1004) == "25%", "step-it writes the percent");
@@ -206,14 +206,14 @@ static unsafe class Tests
         SendMessageA(H(d), 0x111, 2, 0);
         Check(*(int*)((nint)d + 216) == 1, "Cancel sets the flag through OnCancel");
         atv(d);
-        Check(bgc((CWnd*)view) == 1 && H(d) == null, "destroy re-enables the parent");
-        bbw((CWnd*)view, 0);
+        Check(IsWindowEnabled((CWnd*)view) == 1 && H(d) == null, "destroy re-enables the parent");
+        EnableWindow((CWnd*)view, 0);
         atw(d);
-        Check(bgc((CWnd*)view) == 0, "only once");
+        Check(IsWindowEnabled((CWnd*)view) == 0, "only once");
         d = att(New<CProgressDlg>(228));
         atx(d, (CWnd*)view);
         atv(d);
-        Check(bgc((CWnd*)view) == 0, "a disabled parent stays disabled");
+        Check(IsWindowEnabled((CWnd*)view) == 0, "a disabled parent stays disabled");
     }
 
     static void Views()
@@ -224,7 +224,7 @@ static unsafe class Tests
         CVelgPas* form = (CVelgPas*)CreateObject(awu());
         Check(Create((CWnd*)form, 105, (CWnd*)view) == 1, "the form's template");
         SetString(CStr(form, 156), "Nordmann");
-        bat((CView*)form);
+        OnInitialUpdate((CView*)form);
         Check(DlgText(H(form), 112) == "Nordmann", "fields go to the controls");
         SetDlgItemTextA(H(form), 2012, Ansi("1970"));
         UpdateData((CWnd*)form, 1);
@@ -236,7 +236,7 @@ static unsafe class Tests
         CRegistrationStatusHelper* helper = New<CRegistrationStatusHelper>(32);
         aur(helper, Ansi("test.lic"));
         CRegistrationStatusDlg* d = avc(New<CRegistrationStatusDlg>(128), helper);
-        aho((CDialog*)d, 104, null);
+        Create((CDialog*)d, 104, null);
         string text = DlgText(H(d), 1002);
         Check(text.StartsWith("Not registered") && !aul(helper), "OnInitDialog shows the refusal");
         SetDlgItemTextA(H(d), 1002, Ansi(""));
