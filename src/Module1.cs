@@ -2,36 +2,36 @@ using System.Runtime.InteropServices;
 
 internal unsafe partial class Module1
 {
-    internal static unsafe CRuntimeClass* asd()
+    internal static unsafe CRuntimeClass* CMainView_GetThisClass()
     {
-        return baz();
+        return CMainView_classCMainView();
     }
 
-    internal static unsafe AFX_MSGMAP* asj(CMainView* p)
+    internal static unsafe AFX_MSGMAP* CMainView_GetMessageMap(CMainView* p)
     {
-        return ask();
+        return CMainView_GetThisMessageMap();
     }
 
-    internal static unsafe void asl(CMainView* p, CDC* pDC)
+    internal static unsafe void CMainView_OnDraw(CMainView* p, CDC* pDC)
     {
     }
 
-    internal static unsafe void asp(CMainView* p)
+    internal static unsafe void CMainView_OnInitialUpdate(CMainView* p)
     {
         OnInitialUpdate((CView*)p);
     }
 
-    internal static unsafe void asq(CMainView* p, uint nType, int cx, int cy)
+    internal static unsafe void CMainView_OnSize(CMainView* p, uint nType, int cx, int cy)
     {
         Default((CWnd*)p);
-        asr(p);
+        CMainView_RecalcLayout(p);
     }
 
-    internal static unsafe void ass(CMainView* p, CView* pSender, int lHint, CObject* pHint)
+    internal static unsafe void CMainView_OnUpdate(CMainView* p, CView* pSender, int lHint, CObject* pHint)
     {
     }
 
-    internal static unsafe void ast(AFX_EXCEPTION_LINK* p)
+    internal static unsafe void AFX_EXCEPTION_LINK_Destruct(AFX_EXCEPTION_LINK* p)
     {
         AfxTryCleanup();
     }

@@ -19,10 +19,10 @@ internal unsafe partial class Module1
         bool IsBind(string arg) => arg.StartsWith(":") && arg.Contains("=");
         HWND__* Hwnd(void* wnd) => *(HWND__**)((nint)wnd + 32);
 
-        CMainView* view = (CMainView*)CreateObject(asd());
+        CMainView* view = (CMainView*)CreateObject(CMainView_GetThisClass());
         Create((CWnd*)view, 0, null);
         SendMessageA(Hwnd(view), 5, 0, 600 << 16 | 800);
-        asp(view);
+        CMainView_OnInitialUpdate(view);
         CVelgPas* form = (CVelgPas*)CreateObject(awu());
         Create((CWnd*)form, 105, (CWnd*)view);
         OnInitialUpdate((CView*)form);

@@ -14,34 +14,34 @@ internal unsafe partial class Module1
 
     // Message maps and tables of virtual members (message map, DoDataExchange, OnInitDialog,
     // OnCancel) of CMainView, CProgressDlg, CRegistrationStatusDlg and CVelgPas.
-    static readonly AFX_MSGMAP* mainViewMap = BEGIN_MESSAGE_MAP(5, 0, (delegate*<CMainView*, uint, int, int, void>)&asq);
+    static readonly AFX_MSGMAP* mainViewMap = BEGIN_MESSAGE_MAP(5, 0, (delegate*<CMainView*, uint, int, int, void>)&CMainView_OnSize);
     static readonly AFX_MSGMAP* progressMap = BEGIN_MESSAGE_MAP(0, 0, null);
     static readonly AFX_MSGMAP* registrationMap = BEGIN_MESSAGE_MAP(0x111, 1001, (delegate*<CRegistrationStatusDlg*, void>)&avd);
     static readonly AFX_MSGMAP* velgPasMap = BEGIN_MESSAGE_MAP(0, 0, null);
-    static readonly void** mainViewVtbl = Vtbl((delegate*<CMainView*, AFX_MSGMAP*>)&asj, null, null, null);
+    static readonly void** mainViewVtbl = Vtbl((delegate*<CMainView*, AFX_MSGMAP*>)&CMainView_GetMessageMap, null, null, null);
     static readonly void** progressVtbl = Vtbl((delegate*<CProgressDlg*, AFX_MSGMAP*>)&atz, (delegate*<CProgressDlg*, CDataExchange*, void>)&aty, (delegate*<CDialog*, int>)&OnInitDialog, (delegate*<CProgressDlg*, void>)&aub);
     static readonly void** registrationVtbl = Vtbl((delegate*<CRegistrationStatusDlg*, AFX_MSGMAP*>)&ava, (delegate*<CRegistrationStatusDlg*, CDataExchange*, void>)&auz, (delegate*<CRegistrationStatusDlg*, int>)&ave, null);
     static readonly void** velgPasVtbl = Vtbl((delegate*<CVelgPas*, AFX_MSGMAP*>)&axc, (delegate*<CVelgPas*, CDataExchange*, void>)&axb, null, null);
-    static readonly CRuntimeClass* mainViewClass = IMPLEMENT_DYNCREATE("CMainView", 84, &asb);
+    static readonly CRuntimeClass* mainViewClass = IMPLEMENT_DYNCREATE("CMainView", 84, &CMainView_CreateObject);
     static readonly CRuntimeClass* velgPasClass = IMPLEMENT_DYNCREATE("CVelgPas", 22064, &awt);
 
-    internal static unsafe CRuntimeClass* baz()
+    internal static unsafe CRuntimeClass* CMainView_classCMainView()
     {
         return mainViewClass;
     }
 
-    internal static unsafe CObject* asb()
+    internal static unsafe CObject* CMainView_CreateObject()
     {
-        return (CObject*)asc((CMainView*)@new(84));
+        return (CObject*)CMainView_CMainView((CMainView*)@new(84));
     }
 
-    internal static unsafe CMainView* asc(CMainView* p)
+    internal static unsafe CMainView* CMainView_CMainView(CMainView* p)
     {
         *(void***)p = mainViewVtbl;
         return p;
     }
 
-    internal static unsafe AFX_MSGMAP* ask()
+    internal static unsafe AFX_MSGMAP* CMainView_GetThisMessageMap()
     {
         return mainViewMap;
     }
@@ -49,7 +49,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Re-lays out the view after a size change: the whole view is invalidated.
     /// </summary>
-    internal static unsafe void asr(CMainView* p)
+    internal static unsafe void CMainView_RecalcLayout(CMainView* p)
     {
         InvalidateRect(*(HWND__**)((nint)p + 32), null, 1);
     }

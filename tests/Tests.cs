@@ -185,7 +185,7 @@ static unsafe class Tests
 
     static CMainView* MainView()
     {
-        CMainView* view = (CMainView*)CreateObject(asd());
+        CMainView* view = (CMainView*)CreateObject(CMainView_GetThisClass());
         Create((CWnd*)view, 0, null);
         return view;
     }
