@@ -37,31 +37,33 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Builds a statement wrapper in place and returns the same pointer. ato must run first: it
-    /// sets the flag at +13960 to 1, which the atl call inside atd then reads.
+    /// Builds a statement wrapper in place and returns the same pointer. OciInterface_Reset must
+    /// run first: it sets the flag at +13960 to 1, which the OciInterface_ResetPrepared call inside
+    /// OciInterface_SetHandles then reads.
     /// </summary>
-    internal static unsafe OciInterface* asu(OciInterface* p, sbyte* aMyIdText, ociDefStructCLRHelper* aCda, byte* aSQLstatement, uint nRowsToFetch)
+    internal static unsafe OciInterface* OciInterface_OciInterface(OciInterface* p, sbyte* aMyIdText, ociDefStructCLRHelper* aCda, byte* aSQLstatement, uint nRowsToFetch)
     {
         // Resets every entry table and sets the table capacities at +4, +8 and +12 to 120 each.
-        ato(p);
+        OciInterface_Reset(p);
         // The context block holds the environment at +16, the service context at +8 and the error
         // handle at +4.
-        atd(p, *(OCIEnv**)((nint)aCda + 16), *(OCISvcCtx**)((nint)aCda + 8), *(OCIError**)((nint)aCda + 4));
+        OciInterface_SetHandles(p, *(OCIEnv**)((nint)aCda + 16), *(OCISvcCtx**)((nint)aCda + 8), *(OCIError**)((nint)aCda + 4));
         *(int*)((nint)p + 13968) = OCIHandleAlloc(*(OCIEnv**)((nint)aCda + 16), (void**)((nint)p + 13972), 4, 0, null);
-        // ate clears the flag at +13960 before calling atl, so the word at +0 is always zeroed
-        // here.
-        ate(p, aSQLstatement);
-        atf(p, nRowsToFetch);
-        atg(p, aMyIdText);
+        // OciInterface_SetStatement clears the flag at +13960 before calling
+        // OciInterface_ResetPrepared, so the word at +0 is always zeroed here.
+        OciInterface_SetStatement(p, aSQLstatement);
+        OciInterface_SetRowsToFetch(p, nRowsToFetch);
+        OciInterface_SetIdText(p, aMyIdText);
         return p;
     }
 
     /// <summary>
     /// Releases what the wrapper owns: the statement handle, the row buffers of the 48-byte entries
     /// and every LOB descriptor. Entries are walked up to the capacity fields, not the used counts,
-    /// so entries that were never set must still hold the null or zero values ato gave them.
+    /// so entries that were never set must still hold the null or zero values OciInterface_Reset
+    /// gave them.
     /// </summary>
-    internal static unsafe void asv(OciInterface* p)
+    internal static unsafe void OciInterface_Release(OciInterface* p)
     {
         OciInterface* readEntry;
         OciInterface* bindEntry;
@@ -75,7 +77,8 @@ internal unsafe partial class Module1
         void* buffer;
         void* statement;
 
-        // Type 4 is the OCI statement handle type, matching the OCIHandleAlloc in asu.
+        // Type 4 is the OCI statement handle type, matching the OCIHandleAlloc in
+        // OciInterface_OciInterface.
         statement = *(void**)((nint)p + 13972);
         if (statement != null)
         {
@@ -145,11 +148,12 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Runs the statement with the row count at +28 as the iteration count. A negative result from
-    /// atb is returned without executing. A positive result means atc must run after the execute.
+    /// OciInterface_Prepare is returned without executing. A positive result means
+    /// OciInterface_PostProcess must run after the execute.
     /// </summary>
-    internal static unsafe int asw(OciInterface* p)
+    internal static unsafe int OciInterface_Execute(OciInterface* p)
     {
-        int bindState = atb(p);
+        int bindState = OciInterface_Prepare(p);
         if (bindState < 0)
         {
             return bindState;
@@ -157,18 +161,18 @@ internal unsafe partial class Module1
         *(int*)((nint)p + 13968) = OCIStmtExecute(*(OCISvcCtx**)((nint)p + 13980), *(OCIStmt**)((nint)p + 13972), *(OCIError**)((nint)p + 13984), (uint)(*(int*)((nint)p + 28)), 0, null, null, 0);
         if (bindState > 0)
         {
-            atc(p);
+            OciInterface_PostProcess(p);
         }
         return *(int*)((nint)p + 13968);
     }
 
     /// <summary>
-    /// Same as asw, but with an iteration count of 0. OCI then executes a query without fetching
-    /// any rows, and the rows come from later fetches such as asz.
+    /// Same as OciInterface_Execute, but with an iteration count of 0. OCI then executes a query
+    /// without fetching any rows, and the rows come from later fetches such as OciInterface_Fetch.
     /// </summary>
-    internal static unsafe int asx(OciInterface* p)
+    internal static unsafe int OciInterface_ExecuteNoFetch(OciInterface* p)
     {
-        int bindState = atb(p);
+        int bindState = OciInterface_Prepare(p);
         if (bindState < 0)
         {
             return bindState;
@@ -176,20 +180,20 @@ internal unsafe partial class Module1
         *(int*)((nint)p + 13968) = OCIStmtExecute(*(OCISvcCtx**)((nint)p + 13980), *(OCIStmt**)((nint)p + 13972), *(OCIError**)((nint)p + 13984), 0u, 0, null, null, 0);
         if (bindState > 0)
         {
-            atc(p);
+            OciInterface_PostProcess(p);
         }
         return *(int*)((nint)p + 13968);
     }
 
     /// <summary>
-    /// Executes like asw but always returns 0. The OCI status is still kept at +13968 for the
-    /// caller to read.
+    /// Executes like OciInterface_Execute but always returns 0. The OCI status is still kept at
+    /// +13968 for the caller to read.
     /// </summary>
-    internal static unsafe int asy(OciInterface* p)
+    internal static unsafe int OciInterface_ExecuteNoStatus(OciInterface* p)
     {
         int bindState;
 
-        bindState = atb(p);
+        bindState = OciInterface_Prepare(p);
         if (bindState < 0)
         {
             return bindState;
@@ -198,34 +202,34 @@ internal unsafe partial class Module1
         *(int*)((nint)p + 13968) = OCIStmtExecute(*(OCISvcCtx**)((nint)p + 13980), *(OCIStmt**)((nint)p + 13972), *(OCIError**)((nint)p + 13984), (uint)(*(int*)((nint)p + 28)), 0, null, null, 0);
         if (bindState > 0)
         {
-            atc(p);
+            OciInterface_PostProcess(p);
         }
         return 0;
     }
 
     /// <summary>
-    /// Fetches one row (orientation 2 is the OCI "next" fetch). atc runs only when the fetch
-    /// returned 0 and ata finds an entry that needs it.
+    /// Fetches one row (orientation 2 is the OCI "next" fetch). OciInterface_PostProcess runs only
+    /// when the fetch returned 0 and OciInterface_NeedsPostProcess finds an entry that needs it.
     /// </summary>
-    internal static unsafe int asz(OciInterface* p)
+    internal static unsafe int OciInterface_Fetch(OciInterface* p)
     {
-        // The status is stored before the check, so the caller sees the fetch result even when atc
-        // runs.
+        // The status is stored before the check, so the caller sees the fetch result even when
+        // OciInterface_PostProcess runs.
         int status = OCIStmtFetch(*(OCIStmt**)((nint)p + 13972), *(OCIError**)((nint)p + 13984), 1, 2, 0);
         *(int*)((nint)p + 13968) = status;
-        if (status == 0 && ata(p) == 1)
+        if (status == 0 && OciInterface_NeedsPostProcess(p) == 1)
         {
-            atc(p);
+            OciInterface_PostProcess(p);
         }
         return *(int*)((nint)p + 13968);
     }
 
     /// <summary>
-    /// Returns 1 if any set entry needs post-processing by atc, and 0 otherwise. Only the first N
-    /// slots are scanned, where N is the used count at +20 or +24, so set entries are expected to
-    /// sit at the lowest slots.
+    /// Returns 1 if any set entry needs post-processing by OciInterface_PostProcess, and 0
+    /// otherwise. Only the first N slots are scanned, where N is the used count at +20 or +24, so
+    /// set entries are expected to sit at the lowest slots.
     /// </summary>
-    internal static unsafe int ata(OciInterface* p)
+    internal static unsafe int OciInterface_NeedsPostProcess(OciInterface* p)
     {
         int index = 0;
 
@@ -236,8 +240,8 @@ internal unsafe partial class Module1
             bindEntry = (OciInterface*)((nint)p + 3424);
             do
             {
-                // A flag of 0 means the entry has been set. ato sets the flag to 1, and the
-                // setters clear it.
+                // A flag of 0 means the entry has been set. OciInterface_Reset sets the flag to 1,
+                // and the setters clear it.
                 if (*(int*)((nint)bindEntry - 4) == 0)
                 {
                     int kind = *(int*)bindEntry;
@@ -288,31 +292,31 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Stores the handles used by every later OCI call. The flag at +13964 is cleared before atl
-    /// runs.
+    /// Stores the handles used by every later OCI call. The flag at +13964 is cleared before
+    /// OciInterface_ResetPrepared runs.
     /// </summary>
-    internal static unsafe void atd(OciInterface* p, OCIEnv* environh, OCISvcCtx* svrCtx, OCIError* errhandle)
+    internal static unsafe void OciInterface_SetHandles(OciInterface* p, OCIEnv* environh, OCISvcCtx* svrCtx, OCIError* errhandle)
     {
         *(int*)((nint)p + 13964) = 0;
-        atl(p);
+        OciInterface_ResetPrepared(p);
         *(OCISvcCtx**)((nint)p + 13980) = svrCtx;
         *(OCIError**)((nint)p + 13984) = errhandle;
         *(OCIEnv**)((nint)p + 13976) = environh;
     }
 
-    internal static unsafe void ate(OciInterface* p, byte* aSQLstatement)
+    internal static unsafe void OciInterface_SetStatement(OciInterface* p, byte* aSQLstatement)
     {
         *(byte**)((nint)p + 32) = aSQLstatement;
         *(int*)((nint)p + 13960) = 0;
-        atl(p);
+        OciInterface_ResetPrepared(p);
     }
 
-    internal static unsafe void atf(OciInterface* p, uint anRowsToFetch)
+    internal static unsafe void OciInterface_SetRowsToFetch(OciInterface* p, uint anRowsToFetch)
     {
         *(int*)((nint)p + 28) = (int)anRowsToFetch;
     }
 
-    internal static unsafe void atg(OciInterface* p, sbyte* aMyIdText)
+    internal static unsafe void OciInterface_SetIdText(OciInterface* p, sbyte* aMyIdText)
     {
         *(sbyte**)((nint)p + 36) = aMyIdText;
     }
@@ -321,14 +325,14 @@ internal unsafe partial class Module1
     /// The 28-byte entries start at p+40: name text at +0, buffer at +4, length at +8, OCI type at
     /// +12 and the "unset" flag at +16. Type 3 is a 4-byte OCI integer.
     /// </summary>
-    internal static unsafe int ath(OciInterface* p, byte* idText, int* inp, int index)
+    internal static unsafe int OciInterface_Bind(OciInterface* p, byte* idText, int* inp, int index)
     {
         int slot;
         OciInterface* entry;
 
-        // atp returns a negative value for an invalid index, and that value is passed straight
-        // back to the caller.
-        slot = atp(p, index);
+        // OciInterface_BindSlot returns a negative value for an invalid index, and that value is
+        // passed straight back to the caller.
+        slot = OciInterface_BindSlot(p, index);
         if (slot < 0)
         {
             return slot;
@@ -343,12 +347,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe int ath(OciInterface* p, byte* idText, uint* inp, int index)
+    internal static unsafe int OciInterface_Bind(OciInterface* p, byte* idText, uint* inp, int index)
     {
         int slot;
         OciInterface* entry;
 
-        slot = atp(p, index);
+        slot = OciInterface_BindSlot(p, index);
         if (slot < 0)
         {
             return slot;
@@ -363,12 +367,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe int bhc(OciInterface* p, byte* idText, int* inp, int index)
+    internal static unsafe int OciInterface_BindLong(OciInterface* p, byte* idText, int* inp, int index)
     {
         int slot;
         OciInterface* entry;
 
-        slot = atp(p, index);
+        slot = OciInterface_BindSlot(p, index);
         if (slot < 0)
         {
             return slot;
@@ -383,12 +387,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe int ath(OciInterface* p, byte* idText, ATL.CStringT* inp, int index)
+    internal static unsafe int OciInterface_Bind(OciInterface* p, byte* idText, ATL.CStringT* inp, int index)
     {
         int slot;
         OciInterface* entry;
 
-        slot = atp(p, index);
+        slot = OciInterface_BindSlot(p, index);
         if (slot < 0)
         {
             return slot;
@@ -408,12 +412,12 @@ internal unsafe partial class Module1
     /// <summary>
     /// Type 24 is the OCI long-binary type. Len is stored exactly as the caller gives it.
     /// </summary>
-    internal static unsafe int ati(OciInterface* p, byte* idText, byte* inp, int Len, int index)
+    internal static unsafe int OciInterface_BindBinary(OciInterface* p, byte* idText, byte* inp, int Len, int index)
     {
         int slot;
         OciInterface* entry;
 
-        slot = atp(p, index);
+        slot = OciInterface_BindSlot(p, index);
         if (slot < 0)
         {
             return slot;
@@ -433,12 +437,12 @@ internal unsafe partial class Module1
     /// return-length slot at +12, length pointer at +16, the flag at +20 (cleared by this call),
     /// kind at +24 and row buffer at +40.
     /// </summary>
-    internal static unsafe int atj(OciInterface* p, byte* inp, int index, int Mylen)
+    internal static unsafe int OciInterface_DefineBinary(OciInterface* p, byte* inp, int index, int Mylen)
     {
         int slot;
         OciInterface* entry;
 
-        slot = atq(p, index);
+        slot = OciInterface_DefineSlot(p, index);
         if (slot < 0)
         {
             return slot;
@@ -476,12 +480,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe int atk(OciInterface* p, short* inp, int index)
+    internal static unsafe int OciInterface_Define(OciInterface* p, short* inp, int index)
     {
         int slot;
         OciInterface* entry;
 
-        slot = atq(p, index);
+        slot = OciInterface_DefineSlot(p, index);
         if (slot < 0)
         {
             return slot;
@@ -515,12 +519,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe int atk(OciInterface* p, int* inp, int index)
+    internal static unsafe int OciInterface_Define(OciInterface* p, int* inp, int index)
     {
         int slot;
         OciInterface* entry;
 
-        slot = atq(p, index);
+        slot = OciInterface_DefineSlot(p, index);
         if (slot < 0)
         {
             return slot;
@@ -554,12 +558,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe int bhd(OciInterface* p, int* inp, int index)
+    internal static unsafe int OciInterface_DefineLong(OciInterface* p, int* inp, int index)
     {
         int slot;
         OciInterface* entry;
 
-        slot = atq(p, index);
+        slot = OciInterface_DefineSlot(p, index);
         if (slot < 0)
         {
             return slot;
@@ -596,12 +600,12 @@ internal unsafe partial class Module1
     /// <summary>
     /// GetBuffer is asked for len+1 bytes, while len is recorded as the length.
     /// </summary>
-    internal static unsafe int atk(OciInterface* p, ATL.CStringT* inp, int index, int len)
+    internal static unsafe int OciInterface_Define(OciInterface* p, ATL.CStringT* inp, int index, int len)
     {
         int slot;
         OciInterface* entry;
 
-        slot = atq(p, index);
+        slot = OciInterface_DefineSlot(p, index);
         if (slot < 0)
         {
             return slot;
@@ -639,12 +643,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe int atk(OciInterface* p, byte* inp, int index, int len, short* retLen)
+    internal static unsafe int OciInterface_Define(OciInterface* p, byte* inp, int index, int len, short* retLen)
     {
         int slot;
         OciInterface* entry;
 
-        slot = atq(p, index);
+        slot = OciInterface_DefineSlot(p, index);
         if (slot < 0)
         {
             return slot;
@@ -678,12 +682,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe int atk(OciInterface* p, sbyte* inp, int index, int len, short* retLen)
+    internal static unsafe int OciInterface_Define(OciInterface* p, sbyte* inp, int index, int len, short* retLen)
     {
         int slot;
         OciInterface* entry;
 
-        slot = atq(p, index);
+        slot = OciInterface_DefineSlot(p, index);
         if (slot < 0)
         {
             return slot;
@@ -720,7 +724,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Zeroes the word at +0 only while the flag at +13960 is 0.
     /// </summary>
-    internal static unsafe void atl(OciInterface* p)
+    internal static unsafe void OciInterface_ResetPrepared(OciInterface* p)
     {
         if (*(int*)((nint)p + 13960) == 0)
         {
@@ -730,9 +734,9 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Sets up a wrapper with 120 slots in each table, all marked unset, with no buffers or
-    /// descriptors. asv depends on this state to know what needs freeing.
+    /// descriptors. OciInterface_Release depends on this state to know what needs freeing.
     /// </summary>
-    internal static unsafe void ato(OciInterface* p)
+    internal static unsafe void OciInterface_Reset(OciInterface* p)
     {
         OciInterface* defineEntry;
         OciInterface* bindEntry;
@@ -805,7 +809,7 @@ internal unsafe partial class Module1
     /// Maps a 1-based index to a 0-based slot in the 28-byte table. An index of -1 takes the next
     /// slot from the counter at +16. Any other index of 0 or below returns -1.
     /// </summary>
-    internal static unsafe int atp(OciInterface* p, int index)
+    internal static unsafe int OciInterface_BindSlot(OciInterface* p, int index)
     {
         int slot;
 
@@ -834,7 +838,7 @@ internal unsafe partial class Module1
     /// Accepts indexes from 1 up to the capacity at +8. With 120 slots, the valid indexes are
     /// 1 to 120. Anything else returns -1.
     /// </summary>
-    internal static unsafe int atq(OciInterface* p, int index)
+    internal static unsafe int OciInterface_DefineSlot(OciInterface* p, int index)
     {
         if (index >= 1 && index <= *(int*)((nint)p + 8))
         {

@@ -57,16 +57,16 @@ internal unsafe partial class Module1
                 binds.Add(arg);
                 continue;
             }
-            OciInterface* statement = asu((OciInterface*)@new(13988), null, cda, Ansi(arg), 1);
+            OciInterface* statement = OciInterface_OciInterface((OciInterface*)@new(13988), null, cda, Ansi(arg), 1);
             foreach (string bind in binds)
             {
                 ATL.CStringT* value = (ATL.CStringT*)@new(4);
                 SetString((ATL.CSimpleStringT*)value, bind.Substring(bind.IndexOf('=') + 1));
-                ath(statement, Ansi(bind.Substring(0, bind.IndexOf('='))), value, -1);
+                OciInterface_Bind(statement, Ansi(bind.Substring(0, bind.IndexOf('='))), value, -1);
             }
             binds.Clear();
             uint kind = 0;
-            status = atb(statement);
+            status = OciInterface_Prepare(statement);
             if (status >= 0)
             {
                 OCIAttrGet(*(void**)((nint)statement + 13972), 4, &kind, null, 24, error);
@@ -74,17 +74,17 @@ internal unsafe partial class Module1
             if (status >= 0 && kind == 1)
             {
                 // A query: execute, define each column as a CString, then fetch row by row.
-                status = asx(statement);
+                status = OciInterface_ExecuteNoFetch(statement);
                 uint columns = 0;
                 OCIAttrGet(*(void**)((nint)statement + 13972), 4, &columns, null, 18, error);
                 ATL.CStringT* cells = (ATL.CStringT*)@new(4 * columns);
                 for (int column = 0; column < columns; column++)
                 {
-                    atk(statement, (ATL.CStringT*)((nint)cells + 4 * column), column + 1, 255);
+                    OciInterface_Define(statement, (ATL.CStringT*)((nint)cells + 4 * column), column + 1, 255);
                 }
-                status = status < 0 ? status : atb(statement);
+                status = status < 0 ? status : OciInterface_Prepare(statement);
                 int rows = 0;
-                while (status >= 0 && (status = asz(statement)) >= 0 && status != 100)
+                while (status >= 0 && (status = OciInterface_Fetch(statement)) >= 0 && status != 100)
                 {
                     rows++;
                     Console.WriteLine(string.Join(" | ", Enumerable.Range(0, (int)columns).Select(column => Str((ATL.CSimpleStringT*)((nint)cells + 4 * column)))));
@@ -96,7 +96,7 @@ internal unsafe partial class Module1
             }
             else if (status >= 0)
             {
-                status = asw(statement);
+                status = OciInterface_Execute(statement);
                 Console.WriteLine(arg + ": status " + status);
             }
             if (status >= 0)
@@ -104,7 +104,7 @@ internal unsafe partial class Module1
                 aue(progress);
                 Console.WriteLine("Progress: " + DlgText(Hwnd(progress), 1004));
             }
-            asv(statement);
+            OciInterface_Release(statement);
         }
         if (status < 0)
         {

@@ -4,9 +4,9 @@ internal unsafe partial class Module1
     /// Runs before every execute: prepares the statement text at +32 while the word at +0 is 0
     /// (then sets it to 1), binds every set 28-byte entry by its name and defines every set 48-byte
     /// entry at its position, with its row buffer as indicators. Returns the first negative OCI
-    /// status, else ata's answer.
+    /// status, else OciInterface_NeedsPostProcess's answer.
     /// </summary>
-    internal static unsafe int atb(OciInterface* p)
+    internal static unsafe int OciInterface_Prepare(OciInterface* p)
     {
         OCIStmt* statement = *(OCIStmt**)((nint)p + 13972);
         OCIError* error = *(OCIError**)((nint)p + 13984);
@@ -49,14 +49,14 @@ internal unsafe partial class Module1
                 }
             }
         }
-        return ata(p);
+        return OciInterface_NeedsPostProcess(p);
     }
 
     /// <summary>
     /// After an execute or a fetch: the CString of each set kind-1 entry takes the fetched length
     /// from the entry's return-length short at +12.
     /// </summary>
-    internal static unsafe void atc(OciInterface* p)
+    internal static unsafe void OciInterface_PostProcess(OciInterface* p)
     {
         for (int index = 0; index < *(int*)((nint)p + 20); index++)
         {

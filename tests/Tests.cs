@@ -15,7 +15,7 @@ static unsafe class Tests
     {
         Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "apptests" + Guid.NewGuid())).FullName);
         Test("statement tables: slots", Slots);
-        Test("statement tables: setters, flags and ata", Setters);
+        Test("statement tables: setters, flags and OciInterface_NeedsPostProcess", Setters);
         Test("statements: one session over the database", Session);
         Test("statements: errors", StatementErrors);
         Test("progress dialog", Progress);
@@ -56,22 +56,22 @@ static unsafe class Tests
     static OciInterface* Wrapper()
     {
         OciInterface* p = New<OciInterface>(13988);
-        ato(p);
+        OciInterface_Reset(p);
         return p;
     }
 
     static void Slots()
     {
         OciInterface* p = Wrapper();
-        Check(atp(p, -1) == 0 && atp(p, -1) == 1 && *(int*)((nint)p + 16) == 2, "-1 takes the next slot");
-        Check(atp(p, 0) == -1 && atp(p, -3) == -1, "0 and below are refused");
+        Check(OciInterface_BindSlot(p, -1) == 0 && OciInterface_BindSlot(p, -1) == 1 && *(int*)((nint)p + 16) == 2, "-1 takes the next slot");
+        Check(OciInterface_BindSlot(p, 0) == -1 && OciInterface_BindSlot(p, -3) == -1, "0 and below are refused");
         int value = 1;
-        ath(p, null, &value, 5);
-        ath(p, null, &value, 5);
+        OciInterface_Bind(p, null, &value, 5);
+        OciInterface_Bind(p, null, &value, 5);
         Check(*(int*)((nint)p + 16) == 3, "a bind slot set twice counts once");
-        Check(atq(p, 0) == -1 && atq(p, 121) == -1 && atq(p, 120) == 119, "define indexes are 1..120");
-        atk(p, &value, 2);
-        atk(p, &value, 2);
+        Check(OciInterface_DefineSlot(p, 0) == -1 && OciInterface_DefineSlot(p, 121) == -1 && OciInterface_DefineSlot(p, 120) == 119, "define indexes are 1..120");
+        OciInterface_Define(p, &value, 2);
+        OciInterface_Define(p, &value, 2);
         Check(*(int*)((nint)p + 20) == 2, "a define slot set twice counts once");
     }
 
@@ -81,26 +81,26 @@ static unsafe class Tests
         *(int*)((nint)p + 28) = 3;
         int value = 7;
         byte* name = Ansi(":v");
-        ath(p, name, &value, 1);
-        Check(*(byte**)((nint)p + 40) == name && *(int**)((nint)p + 44) == &value && *(int*)((nint)p + 48) == 4 && *(int*)((nint)p + 52) == 3 && *(int*)((nint)p + 56) == 0, "ath writes an integer entry and clears its flag");
-        ati(p, name, (byte*)&value, 9, 2);
-        Check(*(int*)((nint)p + 76) == 9 && *(int*)((nint)p + 80) == 24 && *(int*)((nint)p + 84) == 0, "ati writes a binary entry");
+        OciInterface_Bind(p, name, &value, 1);
+        Check(*(byte**)((nint)p + 40) == name && *(int**)((nint)p + 44) == &value && *(int*)((nint)p + 48) == 4 && *(int*)((nint)p + 52) == 3 && *(int*)((nint)p + 56) == 0, "OciInterface_Bind writes an integer entry and clears its flag");
+        OciInterface_BindBinary(p, name, (byte*)&value, 9, 2);
+        Check(*(int*)((nint)p + 76) == 9 && *(int*)((nint)p + 80) == 24 && *(int*)((nint)p + 84) == 0, "OciInterface_BindBinary writes a binary entry");
         ATL.CStringT* text = New<ATL.CStringT>(4);
         SetString((ATL.CSimpleStringT*)text, "abc");
-        ath(p, name, text, 3);
-        Check(*(byte**)((nint)p + 100) == GetString((ATL.CSimpleStringT*)text) && *(int*)((nint)p + 104) == 3 && *(int*)((nint)p + 108) == 1, "ath writes a CString entry");
-        atj(p, (byte*)&value, 1, 4);
-        Check(ata(p) == 0, "no entry needs atc yet");
-        Check(*(int*)((nint)p + 3408) == 24 && *(int*)((nint)p + 3420) == 0 && *(void**)((nint)p + 3440) != null, "atj writes a binary define with a row buffer");
-        atk(p, text, 2, 10);
+        OciInterface_Bind(p, name, text, 3);
+        Check(*(byte**)((nint)p + 100) == GetString((ATL.CSimpleStringT*)text) && *(int*)((nint)p + 104) == 3 && *(int*)((nint)p + 108) == 1, "OciInterface_Bind writes a CString entry");
+        OciInterface_DefineBinary(p, (byte*)&value, 1, 4);
+        Check(OciInterface_NeedsPostProcess(p) == 0, "no entry needs OciInterface_PostProcess yet");
+        Check(*(int*)((nint)p + 3408) == 24 && *(int*)((nint)p + 3420) == 0 && *(void**)((nint)p + 3440) != null, "OciInterface_DefineBinary writes a binary define with a row buffer");
+        OciInterface_Define(p, text, 2, 10);
         byte* entry = (byte*)p + 3448;
-        Check(*(int*)(entry + 8) == 1 && *(short**)(entry + 16) == (short*)(entry + 12) && *(int*)(entry + 24) == 1 && *(ATL.CStringT**)(entry + 28) == text, "atk writes a CString define");
-        Check(ata(p) == 1, "a CString define needs atc");
+        Check(*(int*)(entry + 8) == 1 && *(short**)(entry + 16) == (short*)(entry + 12) && *(int*)(entry + 24) == 1 && *(ATL.CStringT**)(entry + 28) == text, "OciInterface_Define writes a CString define");
+        Check(OciInterface_NeedsPostProcess(p) == 1, "a CString define needs OciInterface_PostProcess");
         byte* sql = Ansi("select 1");
-        atd(p, null, null, null);
-        Check(*(int*)p == 1, "atd keeps the prepared word while +13960 is set");
-        ate(p, sql);
-        Check(*(int*)p == 0 && *(int*)((nint)p + 13960) == 0 && *(byte**)((nint)p + 32) == sql, "ate marks the statement for a prepare");
+        OciInterface_SetHandles(p, null, null, null);
+        Check(*(int*)p == 1, "OciInterface_SetHandles keeps the prepared word while +13960 is set");
+        OciInterface_SetStatement(p, sql);
+        Check(*(int*)p == 0 && *(int*)((nint)p + 13960) == 0 && *(byte**)((nint)p + 32) == sql, "OciInterface_SetStatement marks the statement for a prepare");
     }
 
     static ociDefStructCLRHelper* Logon()
@@ -113,28 +113,28 @@ static unsafe class Tests
         return cda;
     }
 
-    static OciInterface* Statement(ociDefStructCLRHelper* cda, string sql, uint rows) => asu(New<OciInterface>(13988), null, cda, Ansi(sql), rows);
+    static OciInterface* Statement(ociDefStructCLRHelper* cda, string sql, uint rows) => OciInterface_OciInterface(New<OciInterface>(13988), null, cda, Ansi(sql), rows);
 
     static void Session()
     {
         ociDefStructCLRHelper* cda = Logon();
         OciInterface* p = Statement(cda, "create table t (n integer, s text, b blob, z text)", 1);
-        Check(asw(p) == 0, "create table");
-        asv(p);
+        Check(OciInterface_Execute(p) == 0, "create table");
+        OciInterface_Release(p);
         p = Statement(cda, "insert into t (n, s, b) values (:n, :s, :b)", 1);
         int number = 1;
         ATL.CStringT* text = New<ATL.CStringT>(4);
         SetString((ATL.CSimpleStringT*)text, "one");
         byte* blob = stackalloc byte[] { 1, 2, 3 };
-        ath(p, Ansi(":n"), &number, -1);
-        ath(p, Ansi(":s"), text, -1);
-        ati(p, Ansi(":b"), blob, 3, -1);
-        Check(asw(p) == 0, "first insert");
+        OciInterface_Bind(p, Ansi(":n"), &number, -1);
+        OciInterface_Bind(p, Ansi(":s"), text, -1);
+        OciInterface_BindBinary(p, Ansi(":b"), blob, 3, -1);
+        Check(OciInterface_Execute(p) == 0, "first insert");
         number = 2;
         SetString((ATL.CSimpleStringT*)text, "twenty");
-        ath(p, Ansi(":s"), text, 2);
-        Check(asw(p) == 0, "second insert");
-        asv(p);
+        OciInterface_Bind(p, Ansi(":s"), text, 2);
+        Check(OciInterface_Execute(p) == 0, "second insert");
+        OciInterface_Release(p);
 
         p = Statement(cda, "select n, s, b, z, n from t order by n", 1);
         int n = 0;
@@ -142,23 +142,23 @@ static unsafe class Tests
         ATL.CStringT* s = New<ATL.CStringT>(4);
         byte* b = stackalloc byte[8];
         sbyte* z = stackalloc sbyte[8];
-        atk(p, &n, 1);
-        atk(p, s, 2, 10);
-        atk(p, b, 3, 8, &blobLength);
-        atk(p, z, 4, 8, &zLength);
-        atk(p, &shortN, 5);
-        Check(asx(p) == 0 && n == 0, "asx fetches no row");
-        Check(asz(p) == 0 && n == 1 && shortN == 1 && Str((ATL.CSimpleStringT*)s) == "one" && blobLength == 3 && b[2] == 3, "first row");
+        OciInterface_Define(p, &n, 1);
+        OciInterface_Define(p, s, 2, 10);
+        OciInterface_Define(p, b, 3, 8, &blobLength);
+        OciInterface_Define(p, z, 4, 8, &zLength);
+        OciInterface_Define(p, &shortN, 5);
+        Check(OciInterface_ExecuteNoFetch(p) == 0 && n == 0, "OciInterface_ExecuteNoFetch fetches no row");
+        Check(OciInterface_Fetch(p) == 0 && n == 1 && shortN == 1 && Str((ATL.CSimpleStringT*)s) == "one" && blobLength == 3 && b[2] == 3, "first row");
         Check(**(short**)((nint)p + 3584) == -1, "a NULL column sets the indicator to -1");
-        Check(asz(p) == 0 && n == 2 && Str((ATL.CSimpleStringT*)s) == "twenty", "second row");
-        Check(asz(p) == 100, "fetch ends with 100");
-        asv(p);
+        Check(OciInterface_Fetch(p) == 0 && n == 2 && Str((ATL.CSimpleStringT*)s) == "twenty", "second row");
+        Check(OciInterface_Fetch(p) == 100, "fetch ends with 100");
+        OciInterface_Release(p);
 
         p = Statement(cda, "select n from t order by n", 5);
         int* numbers = stackalloc int[5];
-        bhd(p, numbers, 1);
-        Check(asw(p) == 100 && numbers[0] == 1 && numbers[1] == 2, "asw fetches the rows into array defines, 100 when fewer came");
-        asv(p);
+        OciInterface_DefineLong(p, numbers, 1);
+        Check(OciInterface_Execute(p) == 100 && numbers[0] == 1 && numbers[1] == 2, "OciInterface_Execute fetches the rows into array defines, 100 when fewer came");
+        OciInterface_Release(p);
     }
 
     static string ErrorText(ociDefStructCLRHelper* cda)
@@ -172,15 +172,15 @@ static unsafe class Tests
     {
         ociDefStructCLRHelper* cda = Logon();
         OciInterface* p = Statement(cda, "select from nowhere", 1);
-        Check(asx(p) == -1 && ErrorText(cda).Contains("syntax error"), "bad SQL gives -1 and the library's text");
+        Check(OciInterface_ExecuteNoFetch(p) == -1 && ErrorText(cda).Contains("syntax error"), "bad SQL gives -1 and the library's text");
         p = Statement(cda, "select :x", 1);
         int value = 1;
-        ath(p, Ansi(":y"), &value, -1);
-        Check(asw(p) == -1 && ErrorText(cda).Contains(":y"), "an unknown bind name fails");
+        OciInterface_Bind(p, Ansi(":y"), &value, -1);
+        Check(OciInterface_Execute(p) == -1 && ErrorText(cda).Contains(":y"), "an unknown bind name fails");
         p = Statement(cda, "create table e (a integer)", 0);
-        Check(asw(p) == -1 && asy(p) == 0, "a non-query with no iterations fails; asy still answers 0");
+        Check(OciInterface_Execute(p) == -1 && OciInterface_ExecuteNoStatus(p) == 0, "a non-query with no iterations fails; OciInterface_ExecuteNoStatus still answers 0");
         *(void**)((nint)p + 13972) = null;
-        Check(asw(p) == -2, "atb's failure is returned without executing");
+        Check(OciInterface_Execute(p) == -2, "OciInterface_Prepare's failure is returned without executing");
     }
 
     static CMainView* MainView()
