@@ -859,17 +859,17 @@ internal unsafe partial class Module1
     {
     }
 
-    internal static unsafe int atv(CProgressDlg* p)
+    internal static unsafe int CProgressDlg_DestroyWindow(CProgressDlg* p)
     {
-        atw(p);
+        CProgressDlg_ReEnableParent(p);
         return DestroyWindow((CWnd*)p);
     }
 
     /// <summary>
-    /// Re-enables the parent only if atx disabled it, as recorded at +220. The flag is then
-    /// cleared, so later calls do nothing.
+    /// Re-enables the parent only if CProgressDlg_Create disabled it, as recorded at +220. The flag
+    /// is then cleared, so later calls do nothing.
     /// </summary>
-    internal static unsafe void atw(CProgressDlg* p)
+    internal static unsafe void CProgressDlg_ReEnableParent(CProgressDlg* p)
     {
         if (*(int*)((nint)p + 220) != 0)
         {
@@ -883,10 +883,10 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// The parent is disabled before the dialog (template 103) is created. If creation fails, atw
-    /// restores the parent and 0 is returned.
+    /// The parent is disabled before the dialog (template 103) is created. If creation fails,
+    /// CProgressDlg_ReEnableParent restores the parent and 0 is returned.
     /// </summary>
-    internal static unsafe int atx(CProgressDlg* p, CWnd* pParent)
+    internal static unsafe int CProgressDlg_Create(CProgressDlg* p, CWnd* pParent)
     {
         CWnd* parentWindow;
         parentWindow = GetSafeOwner(pParent, 0);
@@ -902,29 +902,29 @@ internal unsafe partial class Module1
 
         if (Create((CDialog*)p, 103, pParent) == 0)
         {
-            atw(p);
+            CProgressDlg_ReEnableParent(p);
             return 0;
         }
 
         return 1;
     }
 
-    internal static unsafe void aty(CProgressDlg* p, CDataExchange* pDX)
+    internal static unsafe void CProgressDlg_DoDataExchange(CProgressDlg* p, CDataExchange* pDX)
     {
         DDX_Control(pDX, 1003, (CWnd*)((nint)p + 116));
     }
 
-    internal static unsafe AFX_MSGMAP* atz(CProgressDlg* p)
+    internal static unsafe AFX_MSGMAP* CProgressDlg_GetMessageMap(CProgressDlg* p)
     {
-        return aua();
+        return CProgressDlg_GetThisMessageMap();
     }
 
-    internal static unsafe void aub(CProgressDlg* p)
+    internal static unsafe void CProgressDlg_OnCancel(CProgressDlg* p)
     {
         *(int*)((nint)p + 216) = 1;
     }
 
-    internal static unsafe void auc(CProgressDlg* p, int nLower, int nUpper)
+    internal static unsafe void CProgressDlg_SetRange(CProgressDlg* p, int nLower, int nUpper)
     {
         *(int*)((nint)p + 204) = nLower;
         *(int*)((nint)p + 208) = nUpper;
@@ -934,24 +934,24 @@ internal unsafe partial class Module1
         SendMessageA(*(HWND__**)((nint)p + 148), 1025, 0, (ushort)nUpper << 16 | (ushort)nLower);
     }
 
-    internal static unsafe int aud(CProgressDlg* p, int nStep)
+    internal static unsafe int CProgressDlg_SetStep(CProgressDlg* p, int nStep)
     {
         *(int*)((nint)p + 212) = nStep;
         // 1028 is PBM_SETSTEP, which returns the previous step. The new step is also kept at +212
-        // for aue.
+        // for CProgressDlg_StepIt.
         return SendMessageA(*(HWND__**)((nint)p + 148), 1028, (uint)nStep, 0);
     }
 
     /// <summary>
-    /// 1029 is PBM_STEPIT, which returns the position before the step. aug receives that position
-    /// plus the stored step, for example 40 + 10 = 50.
+    /// 1029 is PBM_STEPIT, which returns the position before the step. CProgressDlg_UpdatePercent
+    /// receives that position plus the stored step, for example 40 + 10 = 50.
     /// </summary>
-    internal static unsafe int aue(CProgressDlg* p)
+    internal static unsafe int CProgressDlg_StepIt(CProgressDlg* p)
     {
-        auf(p);
+        CProgressDlg_PumpMessages(p);
         int position;
         position = SendMessageA(*(HWND__**)((nint)p + 148), 1029, 0, 0);
-        aug(p, *(int*)((nint)p + 212) + position);
+        CProgressDlg_UpdatePercent(p, *(int*)((nint)p + 212) + position);
         return position;
     }
 

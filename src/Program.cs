@@ -45,10 +45,10 @@ internal unsafe partial class Module1
         *(OCISvcCtx**)((nint)cda + 8) = service;
         *(OCIEnv**)((nint)cda + 16) = environment;
 
-        CProgressDlg* progress = att((CProgressDlg*)@new(228));
-        atx(progress, (CWnd*)view);
-        auc(progress, 0, args.Count(arg => !IsBind(arg)));
-        aud(progress, 1);
+        CProgressDlg* progress = CProgressDlg_CProgressDlg((CProgressDlg*)@new(228));
+        CProgressDlg_Create(progress, (CWnd*)view);
+        CProgressDlg_SetRange(progress, 0, args.Count(arg => !IsBind(arg)));
+        CProgressDlg_SetStep(progress, 1);
         List<string> binds = new List<string>();
         foreach (string arg in args.TakeWhile(arg => status >= 0))
         {
@@ -101,7 +101,7 @@ internal unsafe partial class Module1
             }
             if (status >= 0)
             {
-                aue(progress);
+                CProgressDlg_StepIt(progress);
                 Console.WriteLine("Progress: " + DlgText(Hwnd(progress), 1004));
             }
             OciInterface_Release(statement);
@@ -120,7 +120,7 @@ internal unsafe partial class Module1
         Console.WriteLine("Screen capture: " + typeid(avu(bitmap)));
 
         auu(helper);
-        atv(progress);
+        CProgressDlg_DestroyWindow(progress);
         OCILogoff(service, error);
         OCIHandleFree(error, 2);
         OCIHandleFree(environment, 1);

@@ -19,7 +19,7 @@ internal unsafe partial class Module1
     static readonly AFX_MSGMAP* registrationMap = BEGIN_MESSAGE_MAP(0x111, 1001, (delegate*<CRegistrationStatusDlg*, void>)&avd);
     static readonly AFX_MSGMAP* velgPasMap = BEGIN_MESSAGE_MAP(0, 0, null);
     static readonly void** mainViewVtbl = Vtbl((delegate*<CMainView*, AFX_MSGMAP*>)&CMainView_GetMessageMap, null, null, null);
-    static readonly void** progressVtbl = Vtbl((delegate*<CProgressDlg*, AFX_MSGMAP*>)&atz, (delegate*<CProgressDlg*, CDataExchange*, void>)&aty, (delegate*<CDialog*, int>)&OnInitDialog, (delegate*<CProgressDlg*, void>)&aub);
+    static readonly void** progressVtbl = Vtbl((delegate*<CProgressDlg*, AFX_MSGMAP*>)&CProgressDlg_GetMessageMap, (delegate*<CProgressDlg*, CDataExchange*, void>)&CProgressDlg_DoDataExchange, (delegate*<CDialog*, int>)&OnInitDialog, (delegate*<CProgressDlg*, void>)&CProgressDlg_OnCancel);
     static readonly void** registrationVtbl = Vtbl((delegate*<CRegistrationStatusDlg*, AFX_MSGMAP*>)&ava, (delegate*<CRegistrationStatusDlg*, CDataExchange*, void>)&auz, (delegate*<CRegistrationStatusDlg*, int>)&ave, null);
     static readonly void** velgPasVtbl = Vtbl((delegate*<CVelgPas*, AFX_MSGMAP*>)&axc, (delegate*<CVelgPas*, CDataExchange*, void>)&axb, null, null);
     static readonly CRuntimeClass* mainViewClass = IMPLEMENT_DYNCREATE("CMainView", 84, &CMainView_CreateObject);
@@ -57,7 +57,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Starts at the range 0..100 with a step of 10; no percent has been shown (+224).
     /// </summary>
-    internal static unsafe CProgressDlg* att(CProgressDlg* p)
+    internal static unsafe CProgressDlg* CProgressDlg_CProgressDlg(CProgressDlg* p)
     {
         *(void***)p = progressVtbl;
         *(int*)((nint)p + 208) = 100;
@@ -66,7 +66,7 @@ internal unsafe partial class Module1
         return p;
     }
 
-    internal static unsafe AFX_MSGMAP* aua()
+    internal static unsafe AFX_MSGMAP* CProgressDlg_GetThisMessageMap()
     {
         return progressMap;
     }
@@ -74,7 +74,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Dispatches the pending messages (PM_REMOVE) so the dialog stays responsive.
     /// </summary>
-    internal static unsafe void auf(CProgressDlg* p)
+    internal static unsafe void CProgressDlg_PumpMessages(CProgressDlg* p)
     {
         int* message = stackalloc int[7];
         while (PeekMessageA(message, null, 0, 0, 1) != 0)
@@ -87,7 +87,7 @@ internal unsafe partial class Module1
     /// Writes the position's percent of the range as "N%" to the percent control (1004) when it
     /// changed. A full bar stays at 100; past it the percent starts over, as the control wraps.
     /// </summary>
-    internal static unsafe void aug(CProgressDlg* p, int nPos)
+    internal static unsafe void CProgressDlg_UpdatePercent(CProgressDlg* p, int nPos)
     {
         int lower = *(int*)((nint)p + 204);
         int percent = (nPos - lower) * 100 / (*(int*)((nint)p + 208) - lower);

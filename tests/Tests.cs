@@ -193,26 +193,26 @@ static unsafe class Tests
     static void Progress()
     {
         CMainView* view = MainView();
-        CProgressDlg* d = att(New<CProgressDlg>(228));
-        Check(atx(d, (CWnd*)view) == 1 && IsWindowEnabled((CWnd*)view) == 0, "create disables the parent");
-        auc(d, 0, 200);
-        Check(aud(d, 50) == 10, "the step was 10");
-        Check(aue(d) == 0 && DlgText(H(d), 1004) == "25%", "step-it writes the percent");
-        aue(d);
-        aue(d);
-        aue(d);
+        CProgressDlg* d = CProgressDlg_CProgressDlg(New<CProgressDlg>(228));
+        Check(CProgressDlg_Create(d, (CWnd*)view) == 1 && IsWindowEnabled((CWnd*)view) == 0, "create disables the parent");
+        CProgressDlg_SetRange(d, 0, 200);
+        Check(CProgressDlg_SetStep(d, 50) == 10, "the step was 10");
+        Check(CProgressDlg_StepIt(d) == 0 && DlgText(H(d), 1004) == "25%", "step-it writes the percent");
+        CProgressDlg_StepIt(d);
+        CProgressDlg_StepIt(d);
+        CProgressDlg_StepIt(d);
         Check(DlgText(H(d), 1004) == "100%", "a full bar shows 100%");
-        Check(aue(d) == 200 && DlgText(H(d), 1004) == "25%" && aue(d) == 50, "past the upper bound the bar and its percent wrap");
+        Check(CProgressDlg_StepIt(d) == 200 && DlgText(H(d), 1004) == "25%" && CProgressDlg_StepIt(d) == 50, "past the upper bound the bar and its percent wrap");
         SendMessageA(H(d), 0x111, 2, 0);
         Check(*(int*)((nint)d + 216) == 1, "Cancel sets the flag through OnCancel");
-        atv(d);
+        CProgressDlg_DestroyWindow(d);
         Check(IsWindowEnabled((CWnd*)view) == 1 && H(d) == null, "destroy re-enables the parent");
         EnableWindow((CWnd*)view, 0);
-        atw(d);
+        CProgressDlg_ReEnableParent(d);
         Check(IsWindowEnabled((CWnd*)view) == 0, "only once");
-        d = att(New<CProgressDlg>(228));
-        atx(d, (CWnd*)view);
-        atv(d);
+        d = CProgressDlg_CProgressDlg(New<CProgressDlg>(228));
+        CProgressDlg_Create(d, (CWnd*)view);
+        CProgressDlg_DestroyWindow(d);
         Check(IsWindowEnabled((CWnd*)view) == 0, "a disabled parent stays disabled");
     }
 
