@@ -10,14 +10,14 @@ internal unsafe partial class Module1
     /// classes through the create-function table (one entry for each of the 16 kinds, filled
     /// once); every other kind goes to LBitmap's object manager.
     /// </summary>
-    internal static unsafe LBase* awa(tagLWRAPPEROBJECTTYPE kind, LBase* bitmap, int flags)
+    internal static unsafe LBase* LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE kind, LBase* bitmap, int flags)
     {
         if (createFunctions == null)
         {
             createFunctions = (void**)@new(64);
-            createFunctions[(int)tagLWRAPPEROBJECTTYPE.LW_TWAIN] = (delegate*<LBase*>)&awb;
-            createFunctions[(int)tagLWRAPPEROBJECTTYPE.LW_SCREENCAPTURE] = (delegate*<LBase*>)&awc;
-            createFunctions[(int)tagLWRAPPEROBJECTTYPE.LW_ISIS] = (delegate*<LBase*>)&awd;
+            createFunctions[(int)tagLWRAPPEROBJECTTYPE.LW_TWAIN] = (delegate*<LBase*>)&LUserTwain_Create;
+            createFunctions[(int)tagLWRAPPEROBJECTTYPE.LW_SCREENCAPTURE] = (delegate*<LBase*>)&LUserScrCapture_Create;
+            createFunctions[(int)tagLWRAPPEROBJECTTYPE.LW_ISIS] = (delegate*<LBase*>)&LUserIsis_Create;
         }
         if (createFunctions[(int)kind] == null)
         {
@@ -26,21 +26,21 @@ internal unsafe partial class Module1
         return LEAD_GetObject(bitmap, kind, (delegate*<LBase*>)createFunctions[(int)kind]);
     }
 
-    internal static unsafe LUserTwain* awh(LUserTwain* p)
+    internal static unsafe LUserTwain* LUserTwain_LUserTwain(LUserTwain* p)
     {
         LTwain_LTwain((LTwain*)p);
         *(byte**)p = userTwainClass;
         return p;
     }
 
-    internal static unsafe LUserScrCapture* awl(LUserScrCapture* p)
+    internal static unsafe LUserScrCapture* LUserScrCapture_LUserScrCapture(LUserScrCapture* p)
     {
         LScreenCapture_LScreenCapture((LScreenCapture*)p);
         *(byte**)p = userScrCaptureClass;
         return p;
     }
 
-    internal static unsafe LUserIsis* awp(LUserIsis* p)
+    internal static unsafe LUserIsis* LUserIsis_LUserIsis(LUserIsis* p)
     {
         LIsis_LIsis((LIsis*)p);
         *(byte**)p = userIsisClass;

@@ -1022,87 +1022,87 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    internal static unsafe LBarCode* avk(LUserBitmap* p)
+    internal static unsafe LBarCode* LUserBitmap_GetBarCode(LUserBitmap* p)
     {
-        return (LBarCode*)awa(tagLWRAPPEROBJECTTYPE.LW_BARCODE, (LBase*)p, 0);
+        return (LBarCode*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_BARCODE, (LBase*)p, 0);
     }
 
-    internal static unsafe LDialog* avl(LUserBitmap* p)
+    internal static unsafe LDialog* LUserBitmap_GetDialog(LUserBitmap* p)
     {
-        return (LDialog*)awa(tagLWRAPPEROBJECTTYPE.LW_DIALOG, (LBase*)p, 0);
+        return (LDialog*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_DIALOG, (LBase*)p, 0);
     }
 
-    internal static unsafe LBitmapRgn* avm(LUserBitmap* p)
+    internal static unsafe LBitmapRgn* LUserBitmap_GetBitmapRgn(LUserBitmap* p)
     {
-        return (LBitmapRgn*)awa(tagLWRAPPEROBJECTTYPE.LW_BITMAPRGN, (LBase*)p, 0);
+        return (LBitmapRgn*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_BITMAPRGN, (LBase*)p, 0);
     }
 
-    internal static unsafe LPaint* avn(LUserBitmap* p)
+    internal static unsafe LPaint* LUserBitmap_GetPaint(LUserBitmap* p)
     {
-        return (LPaint*)awa(tagLWRAPPEROBJECTTYPE.LW_PAINT, (LBase*)p, 0);
+        return (LPaint*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_PAINT, (LBase*)p, 0);
     }
 
-    internal static unsafe LPaintEffect* avo(LUserBitmap* p)
+    internal static unsafe LPaintEffect* LUserBitmap_GetPaintEffect(LUserBitmap* p)
     {
-        return (LPaintEffect*)awa(tagLWRAPPEROBJECTTYPE.LW_PAINTEFFECT, (LBase*)p, 0);
+        return (LPaintEffect*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_PAINTEFFECT, (LBase*)p, 0);
     }
 
-    internal static unsafe LTwain* avp(LUserBitmap* p)
+    internal static unsafe LTwain* LUserBitmap_GetTwain(LUserBitmap* p)
     {
-        return (LTwain*)awa(tagLWRAPPEROBJECTTYPE.LW_TWAIN, (LBase*)p, 0);
+        return (LTwain*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_TWAIN, (LBase*)p, 0);
     }
 
-    internal static unsafe LIsis* avq(LUserBitmap* p)
+    internal static unsafe LIsis* LUserBitmap_GetIsis(LUserBitmap* p)
     {
-        return (LIsis*)awa(tagLWRAPPEROBJECTTYPE.LW_ISIS, (LBase*)p, 0);
+        return (LIsis*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_ISIS, (LBase*)p, 0);
     }
 
-    internal static unsafe LMemoryFile* avr(LUserBitmap* p)
+    internal static unsafe LMemoryFile* LUserBitmap_GetMemoryFile(LUserBitmap* p)
     {
-        return (LMemoryFile*)awa(tagLWRAPPEROBJECTTYPE.LW_MEMORYFILE, (LBase*)p, 0);
+        return (LMemoryFile*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_MEMORYFILE, (LBase*)p, 0);
     }
 
-    internal static unsafe LFile* avs(LUserBitmap* p)
+    internal static unsafe LFile* LUserBitmap_GetFile(LUserBitmap* p)
     {
-        return (LFile*)awa(tagLWRAPPEROBJECTTYPE.LW_FILE, (LBase*)p, 0);
+        return (LFile*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_FILE, (LBase*)p, 0);
     }
 
-    internal static unsafe LPrint* avt(LUserBitmap* p)
+    internal static unsafe LPrint* LUserBitmap_GetPrint(LUserBitmap* p)
     {
-        return (LPrint*)awa(tagLWRAPPEROBJECTTYPE.LW_PRINT, (LBase*)p, 0);
+        return (LPrint*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_PRINT, (LBase*)p, 0);
     }
 
-    internal static unsafe LScreenCapture* avu(LUserBitmap* p)
+    internal static unsafe LScreenCapture* LUserBitmap_GetScreenCapture(LUserBitmap* p)
     {
-        return (LScreenCapture*)awa(tagLWRAPPEROBJECTTYPE.LW_SCREENCAPTURE, (LBase*)p, 0);
+        return (LScreenCapture*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_SCREENCAPTURE, (LBase*)p, 0);
     }
 
-    internal static unsafe LVectorDialog* avv(LUserBitmap* p)
+    internal static unsafe LVectorDialog* LUserBitmap_GetVectorDialog(LUserBitmap* p)
     {
-        return (LVectorDialog*)awa(tagLWRAPPEROBJECTTYPE.LW_VECTORDIALOG, (LBase*)p, 0);
+        return (LVectorDialog*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_VECTORDIALOG, (LBase*)p, 0);
     }
 
-    internal static unsafe LVectorFile* avw(LUserBitmap* p)
+    internal static unsafe LVectorFile* LUserBitmap_GetVectorFile(LUserBitmap* p)
     {
-        return (LVectorFile*)awa(tagLWRAPPEROBJECTTYPE.LW_VECTORFILE, (LBase*)p, 0);
+        return (LVectorFile*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_VECTORFILE, (LBase*)p, 0);
     }
 
-    internal static unsafe LVectorMemoryFile* avx(LUserBitmap* p)
+    internal static unsafe LVectorMemoryFile* LUserBitmap_GetVectorMemoryFile(LUserBitmap* p)
     {
-        return (LVectorMemoryFile*)awa(tagLWRAPPEROBJECTTYPE.LW_VECTORMEMORYFILE, (LBase*)p, 0);
+        return (LVectorMemoryFile*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_VECTORMEMORYFILE, (LBase*)p, 0);
     }
 
-    internal static unsafe LVectorLayer* avy(LUserBitmap* p)
+    internal static unsafe LVectorLayer* LUserBitmap_GetVectorLayer(LUserBitmap* p)
     {
-        return (LVectorLayer*)awa(tagLWRAPPEROBJECTTYPE.LW_VECTORLAYER, (LBase*)p, 0);
+        return (LVectorLayer*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_VECTORLAYER, (LBase*)p, 0);
     }
 
-    internal static unsafe LVectorObject* avz(LUserBitmap* p)
+    internal static unsafe LVectorObject* LUserBitmap_GetVectorObject(LUserBitmap* p)
     {
-        return (LVectorObject*)awa(tagLWRAPPEROBJECTTYPE.LW_VECTOROBJECT, (LBase*)p, 0);
+        return (LVectorObject*)LUserBitmap_ObjectManager(tagLWRAPPEROBJECTTYPE.LW_VECTOROBJECT, (LBase*)p, 0);
     }
 
-    internal static unsafe LBase* awb()
+    internal static unsafe LBase* LUserTwain_Create()
     {
         LUserTwain* instance;
         instance = (LUserTwain*)@new(32);
@@ -1113,7 +1113,7 @@ internal unsafe partial class Module1
         {
             if (instance != null)
             {
-                result = awh(instance);
+                result = LUserTwain_LUserTwain(instance);
             }
             else
             {
@@ -1132,7 +1132,7 @@ internal unsafe partial class Module1
         return (LBase*)result;
     }
 
-    internal static unsafe LBase* awc()
+    internal static unsafe LBase* LUserScrCapture_Create()
     {
         LUserScrCapture* instance;
         instance = (LUserScrCapture*)@new(452);
@@ -1142,7 +1142,7 @@ internal unsafe partial class Module1
         {
             if (instance != null)
             {
-                result = awl(instance);
+                result = LUserScrCapture_LUserScrCapture(instance);
             }
             else
             {
@@ -1161,7 +1161,7 @@ internal unsafe partial class Module1
         return (LBase*)result;
     }
 
-    internal static unsafe LBase* awd()
+    internal static unsafe LBase* LUserIsis_Create()
     {
         LUserIsis* instance;
         instance = (LUserIsis*)@new(32);
@@ -1171,7 +1171,7 @@ internal unsafe partial class Module1
         {
             if (instance != null)
             {
-                result = awp(instance);
+                result = LUserIsis_LUserIsis(instance);
             }
             else
             {

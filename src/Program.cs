@@ -115,9 +115,9 @@ internal unsafe partial class Module1
         }
 
         LUserBitmap* bitmap = (LUserBitmap*)@new(16);
-        Console.WriteLine("TWAIN: " + typeid(avp(bitmap)));
-        Console.WriteLine("ISIS: " + typeid(avq(bitmap)));
-        Console.WriteLine("Screen capture: " + typeid(avu(bitmap)));
+        Console.WriteLine("TWAIN: " + typeid(LUserBitmap_GetTwain(bitmap)));
+        Console.WriteLine("ISIS: " + typeid(LUserBitmap_GetIsis(bitmap)));
+        Console.WriteLine("Screen capture: " + typeid(LUserBitmap_GetScreenCapture(bitmap)));
 
         auu(helper);
         CProgressDlg_DestroyWindow(progress);

@@ -252,10 +252,10 @@ static unsafe class Tests
     static void Imaging()
     {
         LUserBitmap* bitmap = New<LUserBitmap>(16), other = New<LUserBitmap>(16);
-        Check(typeid(avp(bitmap)) == "LUserTwain" && typeid(avq(bitmap)) == "LUserIsis" && typeid(avu(bitmap)) == "LUserScrCapture", "the program serves TWAIN, ISIS and screen capture");
-        Check(avp(bitmap) == avp(bitmap), "the same object comes back");
-        Check(typeid(avk(bitmap)) == "LW_BARCODE" && avk(bitmap) == avk(bitmap) && avk(bitmap) != avk(other), "LEADTOOLS serves a bar code, one per bitmap");
-        Check((void*)avz(bitmap) != (void*)avx(bitmap), "the vector object is not the vector memory file");
+        Check(typeid(LUserBitmap_GetTwain(bitmap)) == "LUserTwain" && typeid(LUserBitmap_GetIsis(bitmap)) == "LUserIsis" && typeid(LUserBitmap_GetScreenCapture(bitmap)) == "LUserScrCapture", "the program serves TWAIN, ISIS and screen capture");
+        Check(LUserBitmap_GetTwain(bitmap) == LUserBitmap_GetTwain(bitmap), "the same object comes back");
+        Check(typeid(LUserBitmap_GetBarCode(bitmap)) == "LW_BARCODE" && LUserBitmap_GetBarCode(bitmap) == LUserBitmap_GetBarCode(bitmap) && LUserBitmap_GetBarCode(bitmap) != LUserBitmap_GetBarCode(other), "LEADTOOLS serves a bar code, one per bitmap");
+        Check((void*)LUserBitmap_GetVectorObject(bitmap) != (void*)LUserBitmap_GetVectorMemoryFile(bitmap), "the vector object is not the vector memory file");
     }
 
     static void DllMainReason()
