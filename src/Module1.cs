@@ -1190,7 +1190,7 @@ internal unsafe partial class Module1
         return (LBase*)result;
     }
 
-    internal static unsafe CObject* awt()
+    internal static unsafe CObject* CVelgPas_CreateObject()
     {
         CVelgPas* instance;
 
@@ -1202,7 +1202,7 @@ internal unsafe partial class Module1
         {
             if (instance != null)
             {
-                result = awx(instance);
+                result = CVelgPas_CVelgPas(instance);
             }
             else
             {
@@ -1222,25 +1222,25 @@ internal unsafe partial class Module1
         return (CObject*)result;
     }
 
-    internal static unsafe CRuntimeClass* awu()
+    internal static unsafe CRuntimeClass* CVelgPas_GetThisClass()
     {
-        return bcg();
+        return CVelgPas_classCVelgPas();
     }
 
-    internal static unsafe void axa(CVelgPas* p, CView* pSender, int lHint, CObject* pHint)
+    internal static unsafe void CVelgPas_OnUpdate(CVelgPas* p, CView* pSender, int lHint, CObject* pHint)
     {
     }
 
-    internal static unsafe void axb(CVelgPas* p, CDataExchange* pDX)
+    internal static unsafe void CVelgPas_DoDataExchange(CVelgPas* p, CDataExchange* pDX)
     {
         DDX_Text(pDX, 112, (ATL.CStringT*)((nint)p + 156));
         DDX_Text(pDX, 113, (ATL.CStringT*)((nint)p + 160));
         DDX_Text(pDX, 2012, (ATL.CStringT*)((nint)p + 164));
     }
 
-    internal static unsafe AFX_MSGMAP* axc(CVelgPas* p)
+    internal static unsafe AFX_MSGMAP* CVelgPas_GetMessageMap(CVelgPas* p)
     {
-        return axd();
+        return CVelgPas_GetThisMessageMap();
     }
 
     internal static unsafe void axt(CVelgPas* p)

@@ -23,7 +23,7 @@ internal unsafe partial class Module1
         Create((CWnd*)view, 0, null);
         SendMessageA(Hwnd(view), 5, 0, 600 << 16 | 800);
         CMainView_OnInitialUpdate(view);
-        CVelgPas* form = (CVelgPas*)CreateObject(awu());
+        CVelgPas* form = (CVelgPas*)CreateObject(CVelgPas_GetThisClass());
         Create((CWnd*)form, 105, (CWnd*)view);
         OnInitialUpdate((CView*)form);
 

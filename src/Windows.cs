@@ -21,9 +21,9 @@ internal unsafe partial class Module1
     static readonly void** mainViewVtbl = Vtbl((delegate*<CMainView*, AFX_MSGMAP*>)&CMainView_GetMessageMap, null, null, null);
     static readonly void** progressVtbl = Vtbl((delegate*<CProgressDlg*, AFX_MSGMAP*>)&CProgressDlg_GetMessageMap, (delegate*<CProgressDlg*, CDataExchange*, void>)&CProgressDlg_DoDataExchange, (delegate*<CDialog*, int>)&OnInitDialog, (delegate*<CProgressDlg*, void>)&CProgressDlg_OnCancel);
     static readonly void** registrationVtbl = Vtbl((delegate*<CRegistrationStatusDlg*, AFX_MSGMAP*>)&ava, (delegate*<CRegistrationStatusDlg*, CDataExchange*, void>)&auz, (delegate*<CRegistrationStatusDlg*, int>)&ave, null);
-    static readonly void** velgPasVtbl = Vtbl((delegate*<CVelgPas*, AFX_MSGMAP*>)&axc, (delegate*<CVelgPas*, CDataExchange*, void>)&axb, null, null);
+    static readonly void** velgPasVtbl = Vtbl((delegate*<CVelgPas*, AFX_MSGMAP*>)&CVelgPas_GetMessageMap, (delegate*<CVelgPas*, CDataExchange*, void>)&CVelgPas_DoDataExchange, null, null);
     static readonly CRuntimeClass* mainViewClass = IMPLEMENT_DYNCREATE("CMainView", 84, &CMainView_CreateObject);
-    static readonly CRuntimeClass* velgPasClass = IMPLEMENT_DYNCREATE("CVelgPas", 22064, &awt);
+    static readonly CRuntimeClass* velgPasClass = IMPLEMENT_DYNCREATE("CVelgPas", 22064, &CVelgPas_CreateObject);
 
     internal static unsafe CRuntimeClass* CMainView_classCMainView()
     {
@@ -105,18 +105,18 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static unsafe CRuntimeClass* bcg()
+    internal static unsafe CRuntimeClass* CVelgPas_classCVelgPas()
     {
         return velgPasClass;
     }
 
-    internal static unsafe CVelgPas* awx(CVelgPas* p)
+    internal static unsafe CVelgPas* CVelgPas_CVelgPas(CVelgPas* p)
     {
         *(void***)p = velgPasVtbl;
         return p;
     }
 
-    internal static unsafe AFX_MSGMAP* axd()
+    internal static unsafe AFX_MSGMAP* CVelgPas_GetThisMessageMap()
     {
         return velgPasMap;
     }

@@ -221,7 +221,7 @@ static unsafe class Tests
         CMainView* view = MainView();
         SendMessageA(H(view), 5, 0, 300 << 16 | 400);
         Check(GetUpdateRect(H(view), null, 0) == 1, "WM_SIZE reaches the view's re-layout");
-        CVelgPas* form = (CVelgPas*)CreateObject(awu());
+        CVelgPas* form = (CVelgPas*)CreateObject(CVelgPas_GetThisClass());
         Check(Create((CWnd*)form, 105, (CWnd*)view) == 1, "the form's template");
         SetString(CStr(form, 156), "Nordmann");
         OnInitialUpdate((CView*)form);
