@@ -1261,7 +1261,7 @@ internal unsafe partial class Module1
     /// detach). It returns true when no reason is recorded or when the other reason field is set.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool axy()
+    internal static bool NativeDll_IsSafeForManagedCode()
     {
         if (__native_dllmain_reason == uint.MaxValue)
         {
@@ -1274,7 +1274,7 @@ internal unsafe partial class Module1
         return __native_dllmain_reason != 1U && __native_dllmain_reason != 0U;
     }
 
-    internal static unsafe int axz(void* cookie)
+    internal static unsafe int DoNothing(void* cookie)
     {
         System.GC.KeepAlive(int.MaxValue);
         return 0;

@@ -260,11 +260,11 @@ static unsafe class Tests
 
     static void DllMainReason()
     {
-        Check(axy(), "no reason recorded");
+        Check(NativeDll_IsSafeForManagedCode(), "no reason recorded");
         Mfc.__native_dllmain_reason = 1;
-        Check(!axy(), "process attach");
+        Check(!NativeDll_IsSafeForManagedCode(), "process attach");
         Mfc.__native_vcclrit_reason = 0;
-        Check(axy(), "the other reason set");
+        Check(NativeDll_IsSafeForManagedCode(), "the other reason set");
         Mfc.__native_dllmain_reason = Mfc.__native_vcclrit_reason = uint.MaxValue;
     }
 
