@@ -1215,7 +1215,7 @@ internal unsafe partial class Module1
             if (!constructed)
             {
                 // The unwind helper releases the memory through delete when the constructor throws.
-                ___CxxCallUnwindDelDtor((delegate* <void*, void>)(&delete), (void*)instance);
+                ___CxxCallUnwindDelDtor(&delete, instance);
             }
         }
 
